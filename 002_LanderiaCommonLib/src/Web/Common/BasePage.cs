@@ -1,0 +1,158 @@
+using Landeria.CommonLib.Common;
+using Landeria.CommonLib.Web.Common;
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+namespace Landeria.CommonLib.Web.Common
+{
+    public abstract class BasePage : Page
+    {
+        public enum Action
+        {
+            Action_None = 0,
+            Action_Refresh,
+            Action_Close,
+            Action_Jump,
+        }
+        protected string Tip { get; set; }
+        public BasePage()
+        {
+        }
+        public void showMessageAndEnd(string strMessage)
+        {
+            string b = string.Format("<script language='javascript'>alert('{0}');</script>", HttpUtility.JavaScriptStringEncode(strMessage));
+            HttpContext.Current.Response.Write(b);
+            HttpContext.Current.Response.End();
+        }
+        public void showMessageAndJump(string strMessage, string strURL)
+        {
+            string b = string.Format("<script language='javascript'>alert('{0}');location.href='{1}';</script>", HttpUtility.JavaScriptStringEncode(strMessage), HttpUtility.JavaScriptStringEncode(strURL));
+            HttpContext.Current.Response.Write(b);
+            HttpContext.Current.Response.End();
+        }
+        public void showMessageAndRefresh(string strMessage)
+        {
+            showMessageAndJump(strMessage, Request.Url.ToString());
+        }
+        public void showMessage(string strMessage)
+        {
+            string b = string.Format("alert('{0}');", HttpUtility.JavaScriptStringEncode(strMessage));
+            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+        }
+        public void showMessageAndClose(string strMessage)
+        {
+            string b = string.Format("<script language='javascript'>alert('{0}');window.opener=null;window.open('','_self');window.close();</script>", HttpUtility.JavaScriptStringEncode(strMessage));
+            HttpContext.Current.Response.Write(b);
+            HttpContext.Current.Response.End();
+        }
+        public void close(bool isConfirm)
+        {
+            string b = Client.Script.getCloseScript(isConfirm);
+            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+        }
+        public void showError(string strError)
+        {
+            showMessage(strError);
+        }
+        public void doAction(bool bSucces, Action action, string strURL)
+        {
+            string empty = string.Empty;
+            empty = (bSucces ? "操作成功" : "操作失败");
+            Action action2 = action;
+            Action action3 = action2;
+            if (action3 != Action.Action_Refresh)
+            {
+                if (action3 != Action.Action_Jump)
+                {
+                    if (action3 == Action.Action_Close)
+                    {
+                        showMessageAndClose(empty);
+                    }
+                    else
+                    {
+                        showMessage(empty);
+                    }
+                }
+                else
+                {
+                    showMessageAndJump(empty, strURL);
+                }
+            }
+            else
+            {
+                showMessageAndRefresh(empty);
+            }
+        }
+        public void openWindow(string name, string url)
+        {
+            name = name + "_" + DateTime.Now.Ticks.ToString();
+            string b = string.Format("window.open('{0}','{1}','toolbar=no,status=no,height=500,resizable=yes')", HttpUtility.JavaScriptStringEncode(url), HttpUtility.JavaScriptStringEncode(name));
+            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+        }
+        public string checkInputValue(string strValue)
+        {
+            string text = Landeria.CommonLib.Common.String.Instance.InputCheckForSQL(strValue);
+            if (text == "")
+            {
+                showMessage("参数非法！");
+                HttpContext.Current.Response.End();
+            }
+            return text;
+        }
+        public string getQueryString(string strQueryString)
+        {
+            object obj = HttpContext.Current.Request.QueryString[strQueryString];
+            if (obj == null)
+            {
+                return "";
+            }
+            return obj.ToString();
+        }
+        public void jumpURLByQueryString(string strQueryString)
+        {
+            string text = getQueryString(strQueryString);
+            if (text.Length == 0)
+            {
+                return;
+            }
+            HttpContext.Current.Response.Redirect(text);
+        }
+        public bool isDebug()
+        {
+            return true;
+        }
+        public void setTitle(Page page, string strTitle)
+        {
+            page.Title = strTitle;
+        }
+        public void addCSS(string strCSSURL)
+        {
+            HtmlLink htmlLink = new HtmlLink();
+            htmlLink.Attributes.Add("type", "text/css");
+            htmlLink.Attributes.Add("rel", "stylesheet");
+            htmlLink.Attributes.Add("href", strCSSURL);
+            Header.Controls.Add(htmlLink);
+        }
+        public void addJS(string strJSURL)
+        {
+            HtmlGenericControl htmlGenericControl = new HtmlGenericControl("script");
+            htmlGenericControl.Attributes["type"] = "text/javascript";
+            htmlGenericControl.Attributes["src"] = strJSURL;
+            Header.Controls.Add(htmlGenericControl);
+        }
+        public void addMeta(string strName, string strContent)
+        {
+            HtmlMeta htmlMeta = new HtmlMeta();
+            htmlMeta.Name = strName;
+            htmlMeta.Content = strContent;
+            Header.Controls.Add(htmlMeta);
+        }
+        public void addMeta(string keyword, string description, string author)
+        {
+            addMeta("keywords", keyword);
+            addMeta("description", description);
+            addMeta("author", author);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Landeria.ExcelReport.BLL
+{
+    using Landeria.ExcelReport.Model;
+
+    public class DataCenter : Landeria.CommonLib.Architecture.BLLObject<Landeria.ExcelReport.DAL.DataCenter>
+    {
+        public DataCenter()
+            : base()
+        {
+        }
+        
+        public string getName(string fID)
+        {
+            if (string.IsNullOrEmpty(fID) || fID == "0")
+                return "无";
+
+            Landeria.ExcelReport.Model.ReportDataSet data = getByID<Landeria.ExcelReport.Model.ReportDataSet>(fID);
+            if (!data.isValid)
+                return "";
+
+            return data.name;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Landeria.ExcelReport.BLL.DynamicCompile
+{
+    public interface IRemoteInterface
+    {
+        object Invoke(string lcMethod, object[] Parameters);
+    }
+}

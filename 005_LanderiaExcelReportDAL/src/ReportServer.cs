@@ -1,0 +1,68 @@
+using Landeria.CommonLib.Common;
+using Landeria.CommonLib.Database;
+using Landeria.CommonLib.Architecture;
+
+namespace Landeria.ExcelReport.DAL
+{
+    /// <summary>
+    /// 报表服务器，数据表对象。
+    /// </summary>
+    public class ReportServer : ExcelReportTableObject
+    {
+        /// <summary>
+        /// Insert and update always return false, so no server rows can be saved through this
+        /// class.
+        /// </summary>
+        public ReportServer()
+            : base()
+        { }
+
+        #region 重载的虚函数
+        public override bool insert(ModelObject data)
+        {
+            return false;
+        }
+
+        public override bool update(ModelObject data)
+        {
+            return false;
+        }
+        #endregion//重载的虚函数
+
+        /// <summary>
+        /// 检验连接
+        /// </summary>
+        /// <param name="strType"></param>
+        /// <param name="strConnectString"></param>
+        /// <returns></returns>
+        public bool testConnect(string strType, string strConnectString)
+        {
+            //连接字串
+            string sConnectString = strConnectString;
+
+            // Replaces any earlier DBControl, so the last string tested becomes the connection
+            // this object uses afterwards.
+            this.DBControll = new DBControl();
+            // Type names must match exactly and are case-sensitive; "Access" maps to OleDb here,
+            // unlike ExcelData, which expects "OLEDB".
+            if (strType == "SQLServer")
+            {
+                this.DBControll.DBConnType = DBControl.DBConnectType.SQLServer;
+            }
+            else if (strType == "Access")
+            {
+                this.DBControll.DBConnType = DBControl.DBConnectType.OleDb;
+            }
+
+            this.DBControll.DBConnect.DBConnString = sConnectString;
+
+            if (!this.DBControll.DBConnect.testConnect())
+            {
+                Log.OutputError(string.Format("无法连接数据库，连接字串{0}。：", sConnectString));
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

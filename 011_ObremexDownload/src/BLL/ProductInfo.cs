@@ -1,0 +1,11 @@
+namespace Obremex.Download.BLL
+{
+    public class ProductInfo
+    {
+        /// <summary>
+        /// Must match the product code inside the registration codes, or hasLicense fails on that
+        /// comparison.
+        /// </summary>
+        public static string ProductCode = "PloverDownload";
+    }
+}

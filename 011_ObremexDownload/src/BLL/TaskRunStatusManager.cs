@@ -1,0 +1,32 @@
+namespace Obremex.Download.BLL
+{
+    /// <summary>
+    /// Shared run state read by DrillManager.IsOver; Start resets AnalysisOverVerifyCount.
+    /// </summary>
+    public class TaskRunStatusManager
+    {
+        protected static TaskRunStatusManager _Instance = null;
+        public static TaskRunStatusManager Instance
+        {
+            get
+            {
+                if (_Instance == null)
+                { 
+                    _Instance = new TaskRunStatusManager();
+                
+                }
+                return _Instance;
+            }
+        }
+
+        public TaskRunStatusManager()
+        {
+            // A new run state begins in Planing.
+            this.Status = TaskRunStatus.Planing;
+        }
+
+        public int AnalysisOverVerifyCount { set; get; }
+        public int GatherOverVerifyCount { set; get; }
+        public TaskRunStatus Status { set; get; }
+    }
+}
