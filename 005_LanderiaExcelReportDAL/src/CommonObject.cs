@@ -18,7 +18,7 @@ namespace Landeria.ExcelReport.DAL
             string sConnectString = Global.Instance.appConfig.getValue("ConnectStringForLanderia");
 
             this.DBControll = new DBControl();
-            this.DBControll.DBConnType = DBControl.DBConnectType.SQLServer;
+            this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
             this.DBControll.DBConnect.DBConnString = sConnectString;
 
             // This test is done on every construction, so each new table object opens a connection
@@ -56,11 +56,11 @@ namespace Landeria.ExcelReport.DAL
             // at the DBControl default with no error.
             if (strType == "SQLServer")
             {
-                this.DBControll.DBConnType = DBControl.DBConnectType.SQLServer;
+                this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
             }
             else if (strType == "Access")
             {
-                this.DBControll.DBConnType = DBControl.DBConnectType.OleDb;
+                this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
             }
 
             this.DBControll.DBConnect.DBConnString = sConnectString;

@@ -37,10 +37,10 @@ namespace Landeria.ExcelReport.DAL
             switch (type)
             {
                 case "SQLServer":
-                    this.DBControll.DBConnType = DBControl.DBConnectType.SQLServer;
+                    this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
                     break;
                 case "OLEDB":
-                    this.DBControll.DBConnType = DBControl.DBConnectType.OleDb;
+                    this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
                     break;
                 default:
                     // The exception carries no message, so callers see only a generic failure.

@@ -47,11 +47,11 @@ namespace Landeria.ExcelReport.DAL
             // unlike ExcelData, which expects "OLEDB".
             if (strType == "SQLServer")
             {
-                this.DBControll.DBConnType = DBControl.DBConnectType.SQLServer;
+                this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
             }
             else if (strType == "Access")
             {
-                this.DBControll.DBConnType = DBControl.DBConnectType.OleDb;
+                this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
             }
 
             this.DBControll.DBConnect.DBConnString = sConnectString;

@@ -3,11 +3,11 @@ using System.Data;
 using System.Collections;
 using Landeria.CommonLib.Common;
 using Landeria.CommonLib.Database;
+using ModelObject = Landeria.CommonLib.Architecture.ModelObject;
 
 namespace Landeria.Framework {
     [Serializable]
-    public class DAL2BLL {
-        public bool isValid;
+    public class DAL2BLL : ModelObject {
 
         public DAL2BLL() {
         }
@@ -29,25 +29,6 @@ namespace Landeria.Framework {
             return createInstance<T, U>(strWhere, "");
         }
 
-        public T getData<T>(DataRow dr, string strField) {
-            if (dr == null) {
-                return default(T);
-            }
-
-            // A column the row lacks reads as null, so it returns default(T) the same way a DBNull
-            // does.
-            object obj = dr.Table.Columns.Contains(strField) ? dr[strField] : null;
-
-            if (obj == null || DBNull.Value == obj) {
-                return default(T);
-            }
-            else {
-                // An unboxing cast, so T must match the stored type exactly; an Int32 column read
-                // as long throws.
-                return (T)obj;
-            }
-        }
-
         public static U createInstance<T, U>(string strWhere, string strOrder) {
             DALObject dao = (DALObject)Activator.CreateInstance(typeof(T));
 
@@ -56,17 +37,12 @@ namespace Landeria.Framework {
             return createInstance<U>(row);
         }
 
-        /// <summary>
-        /// U must have a public constructor taking one DataRow, and it must accept null.
-        /// </summary>
         public static T createInstance<T>(DataRow dr) {
-            object[] parms = new object[] { dr };
-
-            return (T)Activator.CreateInstance(typeof(T), parms);
+            return Landeria.CommonLib.Architecture.Factory<T>.createInstance(dr);
         }
 
         public static T createInstance<T>() {
-            return (T)Activator.CreateInstance(typeof(T));
+            return Landeria.CommonLib.Architecture.Factory<T>.createInstance();
         }
 
         public static ArrayList query<T, U>(string strSelect, string strWhere, string strOrder) {

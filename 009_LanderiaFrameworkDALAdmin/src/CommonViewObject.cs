@@ -1,6 +1,5 @@
 using Landeria.CommonLib.Common;
 using Landeria.CommonLib.Database;
-using Landeria.CommonLib.DatabaseFactory;
 using Landeria.CommonLib.Architecture;
 
 namespace Landeria.Framework.DAL.Admin
@@ -11,7 +10,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             string ConntectString = Global.Instance.appConfig.getValue("ConnectStringForLanderia");
             this.DBControll = new Landeria.CommonLib.Database.DBControl();
-            this.DBControll.DBConnType = Landeria.CommonLib.Database.DBControl.DBConnectType.SQLSERVER;
+            this.DBControll.DBConnType = Landeria.CommonLib.Database.DBControl.DBConnectType.DBConnectType_SQLDB;
             this.DBControll.DBConnect.DBConnString = ConntectString;
 
             if (!this.DBControll.DBConnect.testConnect())

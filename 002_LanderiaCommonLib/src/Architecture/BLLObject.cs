@@ -12,7 +12,7 @@ namespace Landeria.CommonLib.Architecture
     [Serializable]
     abstract public class BLLObject<T>
     {
-        public DALObject objDAL;
+        public Database.DALObject objDAL;
 
         public BLLObject()
         {
@@ -22,7 +22,7 @@ namespace Landeria.CommonLib.Architecture
         /// <summary>
         /// 获取数据库操作对象
         /// </summary>
-        public DALObject getDALObject()
+        public Database.DALObject getDALObject()
         {
             if (objDAL == null)
             {
@@ -42,9 +42,9 @@ namespace Landeria.CommonLib.Architecture
         /// <summary>
         /// 创建DALObject
         /// </summary>
-        protected DALObject createDALObject()
+        protected Database.DALObject createDALObject()
         {
-            return Factory<T>.createInstance() as DALObject;
+            return Factory<T>.createInstance() as Database.DALObject;
         }
 
         /// <summary>

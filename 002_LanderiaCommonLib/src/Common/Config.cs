@@ -5,7 +5,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Web;
 
-namespace Landeria.CommonLib.Common
+namespace Landeria.CommonLib.App
 {
     public class Config
     {
@@ -40,7 +40,20 @@ namespace Landeria.CommonLib.Common
 
         private Hashtable ht = new Hashtable();
 
+        /// <summary>
+        /// 有未保存的修改
+        /// </summary>
+        private bool _changed = false;
+
         private string _filename = Application.StartupPath + @"\config.xml";
+
+        /// <summary>
+        /// 设置配置文件
+        /// </summary>
+        public void setFilename(string filename)
+        {
+            _filename = filename;
+        }
 
         /// <summary>
         /// 启动时加载数据
@@ -92,6 +105,7 @@ namespace Landeria.CommonLib.Common
                 }
                 writer.WriteEndElement();
                 writer.Close();
+                _changed = false;
                 return true;
             }
             catch (Exception ex)
@@ -99,6 +113,15 @@ namespace Landeria.CommonLib.Common
                 Log.OutputException(ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// 保存数据：isForce为false时只在有修改时保存
+        /// </summary>
+        public bool save(bool isForce)
+        {
+            if (!isForce && !_changed) return true;
+            return save();
         }
 
         /// <summary>
@@ -126,6 +149,17 @@ namespace Landeria.CommonLib.Common
             {
                 ht.Add(strKey, strValue);
             }
+            return save();
+        }
+
+        /// <summary>
+        /// 保存指定配置，isAutoSave为true时立即存储
+        /// </summary>
+        public bool setValue(string strKey, string strValue, bool isAutoSave)
+        {
+            ht[strKey] = strValue;
+            _changed = true;
+            if (!isAutoSave) return true;
             return save();
         }
     }

@@ -5,7 +5,6 @@ using System.Web;
 using Landeria.CommonLib.Architecture;
 using Landeria.Framework.DAL.Admin;
 using Landeria.Framework.Model;
-using Landeria.Framework.DAL.Common;
 
 namespace Landeria.Framework.BLL.Admin
 {

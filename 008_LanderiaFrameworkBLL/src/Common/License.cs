@@ -10,7 +10,6 @@ using Landeria.Framework.Model;
 using Landeria.Framework.DAL.Admin;
 using Landeria.CommonLib.Database;
 using Landeria.CommonLib.Architecture;
-using Landeria.Framework.DAL.Common;
 
 namespace Landeria.Framework.BLL.Common
 {

@@ -1,9 +1,0 @@
-namespace Landeria.CommonLib.Common
-{
-    public enum AppType
-    {
-        WinForm = 0,
-        WebForm,
-        Both,
-    }
-}
