@@ -20,7 +20,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.CompanyInfo model = data as Model.CompanyInfo;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fName,fNameEN,fAddress,fPostCode,fTelephone,fFax,fIntro,fIsOwner,fRegCode,fMemo) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

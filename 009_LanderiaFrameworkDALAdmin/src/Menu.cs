@@ -14,7 +14,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.Menu model = data as Model.Menu;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fName,fURL,fProductID,fParentID,fLevel,fTarget,fOrder,fHasChild,fIsShow,fRightCode,fDescription,fMemo) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

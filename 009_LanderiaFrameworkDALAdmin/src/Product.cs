@@ -13,7 +13,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.Product model = data as Model.Product;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fOrder,fName,fIsLicensed,fDescription,fMemo) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

@@ -13,7 +13,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.RightCode model = data as Model.RightCode;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fRightCode,fName,fProductID,fRightCat,fOrder,fDescription) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

@@ -12,7 +12,7 @@ namespace Landeria.Framework.DAL.Admin
 
         public DataRow getByKey(string key,string productID, string catalogID)
         {
-            string strWhere = string.Format("fKey = {0} and productID = {1} and catalogID = {2}",
+            string strWhere = string.Format("fKey = {0} and fProductID = {1} and fCatalogID = {2}",
                 DBControll.DBConnect.sqlValue(key), DBControll.DBConnect.sqlValue(productID), DBControll.DBConnect.sqlValue(catalogID));
             return getFirst("", strWhere, "");
         }

@@ -23,7 +23,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.User model = data as Model.User;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fNickName,fLoginName,fDepartmentID,fWorkNumber,fStatus,fPosition,fTitle,fJoinDate,fLeaveDate,fEMail,fMobile,fTelephoneNumberOffice,fTelephoneNumberHome,fIM,fNationality,fResume,fMemo) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

@@ -15,7 +15,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.UserGroupMap model = data as Model.UserGroupMap;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fUserID,fGroupID) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)

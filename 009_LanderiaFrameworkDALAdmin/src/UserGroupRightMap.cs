@@ -15,7 +15,7 @@ namespace Landeria.Framework.DAL.Admin
         {
             Model.UserGroupRightMap model = data as Model.UserGroupRightMap;
             System.Collections.ArrayList llist = model.serialize2ArrayList();
-            return base.insert("Insert Into {0}(fNumber,fName,fCatalogID,fServerID,fSQL,fMemo) Values({1})", llist);
+            return base.insert("Insert Into {0}(fUserGroupID,fRightCodeID) Values({1})", llist);
         }
 
         public override bool update(Landeria.CommonLib.Architecture.ModelObject data)
