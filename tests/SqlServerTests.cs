@@ -133,6 +133,17 @@ namespace Landeria.Tests
             Assert.Null(dal.getLastException());
         }
 
+        [Fact]
+        public void SqlServerDataCenterRunsReportQueries()
+        {
+            string cs = SqlServerStandIn.EnsureStarted();
+            Assert.True(new Report.ReportServer().testConnect("SQLServer", cs));
+            Report.ExcelData data = new Report.ExcelData();
+            data.setServerInfo("SQLServer", cs);
+            DataSet ds = data.getDS("select fTarget, count(*) n from (select * from tMenu where fProductID = 1) dataset where 1=1 group by fTarget order by fTarget");
+            Assert.Equal(new object[] { "UserControl", 5 }, ds.Tables[0].Select("fTarget = 'UserControl'")[0].ItemArray);
+        }
+
         class CatalogDAO : Landeria.CommonLib.Architecture.DALObject
         {
             public CatalogDAO()
