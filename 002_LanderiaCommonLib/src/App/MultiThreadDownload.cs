@@ -15,7 +15,7 @@ namespace Landeria.CommonLib.App
     {
         protected EventCallbackFunction _EventCallbackFunction;
 
-        public delegate void EventCallbackFunction(DownloadEvent Event, Object param);
+        public delegate void EventCallbackFunction(Landeria.CommonLib.Net.DownloadEvent Event, Object param);
 
         protected object urlLock = new object(); //用于操作url队列的线程锁        
         protected object runningLock = new object();
@@ -63,18 +63,23 @@ namespace Landeria.CommonLib.App
                 return true;
             }
 
-            DownloadEvent downloadEvent;
+            if (_EventCallbackFunction != null)
+            {
+                _EventCallbackFunction(Landeria.CommonLib.Net.DownloadEvent.Begin, entity);
+            }
+
+            Landeria.CommonLib.Net.DownloadEvent downloadEvent;
             byte[] data = null;
             // On failure data stays null and entity.data is left unset, so the callback receives
             // the entity with only url filled in.
             if (GetRemoteRes(entity.url, out data))
             {
-                downloadEvent = DownloadEvent.Success;
+                downloadEvent = Landeria.CommonLib.Net.DownloadEvent.Complete;
                 entity.data = data;
             }
             else
             {
-                downloadEvent = DownloadEvent.Fail;
+                downloadEvent = Landeria.CommonLib.Net.DownloadEvent.Failed;
             }
 
             // The callback runs on the thread calling Execute, outside the lock.
