@@ -31,14 +31,7 @@ namespace Landeria.CommonLib.IO.Template
         /// </summary>
         protected string readEntireFileContent(string strFilename)
         {
-            String strContent = "";
-            if (File.Exists(strFilename))
-            {
-                StreamReader fs = new StreamReader(strFilename);
-                strContent = fs.ReadToEnd();
-                fs.Close();
-            }
-            return strContent;
+            return Landeria.CommonLib.IO.File.readEntireFileContent(strFilename);
         }
 
         /// <summary>
