@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 
 using Landeria.CommonLib.App;
 using Landeria.CommonLib.Net;
-using Landeria.CommonLib.Data;
 using Landeria.CommonLib.IO;
 using Landeria.CommonLib.Hardware;
 
@@ -964,23 +963,17 @@ namespace Obremex.Download
       FolderBrowserDialog folderDlg = new FolderBrowserDialog();
 
       string defaultSaveFolder = Global.config.getValue("SaveFolder");
-      // A "~" path is prefixed with the startup path so the dialog opens near the stored folder.
-      if (defaultSaveFolder.StartsWith("~"))
-      {
-        folderDlg.SelectedPath = Application.StartupPath + defaultSaveFolder;
-      }
-      else
-      {
-        folderDlg.SelectedPath = defaultSaveFolder;
-      }
+      // A "~" path is resolved under the startup path so the dialog opens near the stored folder.
+      folderDlg.SelectedPath = Landeria.CommonLib.IO.Path.getPhysicalPath(defaultSaveFolder);
 
 
       if (folderDlg.ShowDialog() == DialogResult.OK)
       {
-        // Stripping the startup path keeps folders under the program folder short. For example,
-        // with a startup path of C:\App, the path C:\App\Data is stored as \Data. Replace removes
-        // every occurrence, not just a leading one.
-        tbxSaveFolder.Text = folderDlg.SelectedPath.Replace(Application.StartupPath, "");
+        // Folders under the program folder are stored with the "~" prefix. For example, with a
+        // startup path of C:\App, the path C:\App\Data is stored as ~\Data.
+        tbxSaveFolder.Text = folderDlg.SelectedPath.StartsWith(Application.StartupPath)
+          ? "~" + folderDlg.SelectedPath.Substring(Application.StartupPath.Length)
+          : folderDlg.SelectedPath;
         Global.config.setValue("SaveFolder", tbxSaveFolder.Text, false);
       }
     }
@@ -1267,12 +1260,8 @@ namespace Obremex.Download
         return;
       }
 
-      string folder = tbxSaveFolder.Text;
-      if (folder.StartsWith("~"))
-      {
-        // A leading "~" path is prefixed with Application.StartupPath before the drive is read.
-        folder = Application.StartupPath + folder;
-      }
+      // A leading "~" path is resolved under Application.StartupPath before the drive is read.
+      string folder = Landeria.CommonLib.IO.Path.getPhysicalPath(tbxSaveFolder.Text);
 
       string driver = Landeria.CommonLib.IO.Path.getDriver(folder);
       if (string.IsNullOrEmpty(driver))
@@ -1281,7 +1270,7 @@ namespace Obremex.Download
       }
 
       // The upper-cased drive letter comes first, followed by the size with its unit.
-      string message = driver.ToUpper() + "盘空间不足";
+      string message = driver.ToUpper() + "盘剩余空间";
       ulong freeSpace = AtapiDevice.GetFreeSpace(driver);
       // 1073741824 is 1024^3 and 1048576 is 1024^2. For example, 3758096384 bytes shows as 3.5GB,
       // with two decimals. Sizes of 1 GB or less show as whole MB, and sizes of 1 MB or less show

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Obremex.Download.Template;
 using Obremex.CommonLib.Architecture;
 using Landeria.CommonLib.IO;
-using Landeria.CommonLib.Util.Regex;
 using Landeria.CommonLib.App;
 using System.IO;
 using Landeria.CommonLib.Util;

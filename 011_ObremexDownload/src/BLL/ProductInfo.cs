@@ -7,5 +7,10 @@ namespace Obremex.Download.BLL
         /// comparison.
         /// </summary>
         public static string ProductCode = "PloverDownload";
+
+        /// <summary>
+        /// The product name sent to the vendor's pages (advert, buy link).
+        /// </summary>
+        public static string Name = ProductCode;
     }
 }

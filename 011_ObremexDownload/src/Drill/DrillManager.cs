@@ -10,10 +10,8 @@ namespace Obremex.Download.Drill
     using Landeria.CommonLib.App;
     using Landeria.CommonLib.Util;
     using Landeria.CommonLib.App.Cryptography;
-    using Landeria.CommonLib.App.XHtmlUI;
     using Landeria.CommonLib.IO;
     using Obremex.Download.PlugIn;
-    using Obremex.Download.BLL;
 
     /// <summary>
     /// Crawls pages: each URL is keyed by its MD5 in mHTSpider, which keeps a URL from being

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Obremex.Download.Model.Task;
 using Obremex.Download.Model.Spider;
 using Landeria.CommonLib.App;
 using System.Xml;
@@ -51,9 +50,9 @@ namespace Obremex.Download.Drill
                     result = new SpiderDrillRule();
                     result.loadFromXml(tr);
                     break;
-                case "Json":
+                case "JsonData":
                     break;
-                case "ID":
+                case "IDGenerate":
                     break;
                 default:
                     break;
@@ -146,7 +145,7 @@ namespace Obremex.Download.Drill
                 this.Level = int.Parse(tr.GetAttribute("Level"));
                 this.Name = tr.GetAttribute("Name");
                 this.URLMatch = tr.GetAttribute("URLMatch");
-                this.SpiderType = tr.GetAttribute("SpiderType");
+                this.SpiderType = tr.GetAttribute("SpiderType") ?? this.SpiderType;
                 this.SpiderURLMatch = tr.GetAttribute("SpiderURLMatch");
                 this.SpiderURLMatchPrefix = tr.GetAttribute("SpiderURLMatchPrefix");
                 this.SpiderURLMatchSuffix = tr.GetAttribute("SpiderURLMatchSuffix");

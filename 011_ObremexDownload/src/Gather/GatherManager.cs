@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Landeria.CommonLib.App;
-using Obremex.Download.Spiders;
-using Obremex.Download.Model.Gather;
 using System.Collections;
 using Obremex.Download.Template;
 using Obremex.Download.PlugIn;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Obremex.Download.Template;
 using System.Windows.Forms;
-using Landeria.CommonLib.Exception;
 using Landeria.CommonLib.Net;
 
 namespace Obremex.Download.PlugIn

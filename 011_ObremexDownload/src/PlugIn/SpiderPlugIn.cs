@@ -167,8 +167,8 @@ namespace Obremex.Download.PlugIn
         }
         
         /// <summary>
-        /// Every match is turned into a save entry, including relative, invalid and duplicate
-        /// links; the normalised, de-duplicated set in links is never returned.
+        /// Every match is turned into a save entry, including invalid and duplicate links; relative
+        /// links are completed into resourceURL. The de-duplicated set in links is never returned.
         /// </summary>
         protected List<ResourceSaveInfo> getResourceLink(SpiderObject spider, string urlRegex) {
             List<ResourceSaveInfo> resourceLinks = new List<ResourceSaveInfo>();
@@ -210,7 +210,7 @@ namespace Obremex.Download.PlugIn
                         value = value.Substring(1);
                     }
                     string domain = Landeria.CommonLib.Net.Uri.getDomain(spider.url);
-                    value = string.Format("http://{0}{1}", domain, value);
+                    value = string.Format("http://{0}/{1}", domain, value);
                     validUrl = true;
 
                 }
@@ -230,15 +230,14 @@ namespace Obremex.Download.PlugIn
                     
                   
 
-                    // Joins the full page URL with the original relative value; valueTmp and addr
-                    // computed above are not used.
-                    value=string.Format("{0}{1}",spider.url,value);
+                    value=string.Format("{0}/{1}",addr,valueTmp);
                     validUrl = true;
 
 
                 }
 
                 
+                saveInfo.resourceURL = value;
                 // 检查链接是否已经重复
                 if (!links.ContainsKey(value)) {
                     if (validUrl) {
@@ -401,18 +400,15 @@ namespace Obremex.Download.PlugIn
         }
 
         /// <summary>
-        /// Builds saveInfo.filepath under ResourceSaveFolder using the ResourceSaveRenameMode
-        /// setting; an unknown mode leaves the relative part empty, giving just "&lt;folder&gt;\".
+        /// Builds saveInfo.filepath under the SaveFolder chosen in the window, using the
+        /// ResourceSaveRenameMode setting; an unknown mode leaves the relative part empty, giving just "&lt;folder&gt;\".
         /// </summary>
         public virtual ResourceSaveInfo getResourceSaveInfo(SpiderObject spider,ResourceSaveInfo saveInfo,bool contengPageAsFolder=false  ) {
             string filepath="";
             string renameMode=Global.config.getValue("ResourceSaveRenameMode");
             
-            string saveFolder=Global.config.getValue("ResourceSaveFolder");
-            // A setting starting with '\' is taken as relative to the application folder.
-            if (saveFolder.StartsWith("\\")) {
-                saveFolder = Application.StartupPath + saveFolder;
-            }
+            // A setting starting with '~' is taken as relative to the application folder.
+            string saveFolder=Landeria.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("SaveFolder"));
             
             switch (renameMode) {
                 case "ResourceFileURL":

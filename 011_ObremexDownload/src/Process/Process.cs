@@ -5,6 +5,7 @@ using Landeria.CommonLib.IO;
 using Landeria.CommonLib.App;
 using Obremex.CommonLib.Net;
 using Path = Landeria.CommonLib.IO.Path;
+using File = System.IO.File;
 
 namespace Obremex.Download.Process
 {

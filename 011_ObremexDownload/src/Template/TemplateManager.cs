@@ -32,8 +32,8 @@ namespace Obremex.Download.Template
         }
 
         /// <summary>
-        /// When nothing has been assigned, the template named by the CurrentTemplateMaterialNumber
-        /// setting is loaded on every access and is not cached.
+        /// When nothing has been assigned, the template named by the MaterialNumber setting (which
+        /// MainForm writes at Start) is loaded on every access and is not cached.
         /// </summary>
         public static TemplateObject CurrentTemplate
         {
@@ -41,7 +41,7 @@ namespace Obremex.Download.Template
             {
                 if (_CurrentTemplate == null)
                 {
-                    string strCurrent = Global.config.getValue("CurrentTemplateMaterialNumber");
+                    string strCurrent = Global.config.getValue("MaterialNumber");
                     return TemplateObject.createInstanceByMaterailName(strCurrent, false);
                 }
                 else
@@ -280,7 +280,7 @@ namespace Obremex.Download.Template
         /// <summary>
         /// Re-downloads every locally usable template over its own file. Here "success" actually
         /// means "some failure happened", so the method returns true only when every download
-        /// worked and each reloaded version matches the previous one and is non-empty.
+        /// worked and each reloaded template has a non-empty version.
         /// </summary>
         public static bool downloadBuyTemplate()
         {
@@ -320,8 +320,8 @@ namespace Obremex.Download.Template
                         }
                         else
                         {
-                            // A changed version counts as a failure too, as does an empty one.
-                            if ((tt.Version != localTTt.Version) || string.IsNullOrEmpty(tt.Version))
+                            // An empty version counts as a failure; a changed one is the update.
+                            if (string.IsNullOrEmpty(tt.Version))
                             {
                                 success = true;
                             }

@@ -114,6 +114,9 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                                     rs.resourceURL = rs.resourceURL + spider.regex.GatherMatchSuffix;
                                 }
 
+                                // A relative link is completed against the page URL.
+                                rs.resourceURL = new System.Uri( new System.Uri( spider.url ) , rs.resourceURL ).AbsoluteUri;
+
                                 rs = getResourceSaveInfo(spider , rs , false);
                                 resourceLinks.Add(rs);
 
