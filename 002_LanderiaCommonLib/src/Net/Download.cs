@@ -74,7 +74,8 @@ namespace Landeria.CommonLib.Net
         }
 
         /// <summary>
-        /// Downloads url to filename without cookies; false on any error.
+        /// Downloads url to filename without cookies; false on any error. The file is written only
+        /// once the whole reply is in, so a failed download leaves an existing file as it was.
         /// </summary>
         public static bool Download2File(string url, string filename)
         {
@@ -82,7 +83,8 @@ namespace Landeria.CommonLib.Net
             {
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFile(url, filename);
+                    byte[] data = client.DownloadData(url);
+                    System.IO.File.WriteAllBytes(filename, data);
                 }
                 return true;
             }

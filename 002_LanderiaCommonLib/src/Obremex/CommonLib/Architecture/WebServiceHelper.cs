@@ -5,7 +5,7 @@ using System.Security;
 using System.Text;
 using System.Xml;
 
-namespace Obremex.CommonLib.Net
+namespace Obremex.CommonLib.Architecture
 {
     public class WebServiceHelper
     {
