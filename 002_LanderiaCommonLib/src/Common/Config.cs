@@ -73,6 +73,8 @@ namespace Landeria.CommonLib.App
                         ht.Add(strKey, strValue);
                     }
                 }
+                // Closed here so the file can be saved again while the program runs.
+                reader.Close();
                 return true;
             }
             catch (Exception ex)
