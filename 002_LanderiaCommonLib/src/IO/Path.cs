@@ -8,14 +8,15 @@ namespace Landeria.CommonLib.IO
     public class Path
     {
         /// <summary>
-        /// "~\sub" (a folder under the program) becomes the program folder plus "\sub"; other
-        /// paths are returned as they are.
+        /// "~\sub" (a folder under the program) becomes the program folder plus "\sub", with the
+        /// system's separator; other paths are returned as they are.
         /// </summary>
         public static string getPhysicalPath(string path)
         {
             if (path != null && path.StartsWith("~"))
             {
-                return App.Global.getAppPath(App.Global.config.appType) + path.Substring(1);
+                return App.Global.getAppPath(App.Global.config.appType)
+                    + path.Substring(1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
             }
             return path;
         }
