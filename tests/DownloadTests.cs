@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Landeria.CommonLib.App;
+using Obremex.Download;
+using Obremex.Download.Drill;
+using Obremex.Download.Gather;
+using Obremex.Download.Template;
+using Xunit;
+
+namespace Landeria.Tests
+{
+    /// <summary>
+    /// The download program's template loading and crawl, over a local HttpListener site. The
+    /// managers are singletons, so these run one after another.
+    /// </summary>
+    [Collection("Download")]
+    public class DownloadTests : IDisposable
+    {
+        private readonly HttpListener _site = new HttpListener();
+        private readonly string _root;
+        private readonly List<string> _created = new List<string>();
+        private readonly List<string> _copied = new List<string>();
+        private readonly string _saveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
+
+        public DownloadTests()
+        {
+            // The program reads Template\ and PlugIn\ beside the running executable, which here is
+            // the test host: they are copied there for the test and removed afterwards.
+            string from = AppDomain.CurrentDomain.BaseDirectory;
+            foreach (string folder in new[] { "Template", "PlugIn" })
+            {
+                string to = System.IO.Path.Combine(Application.StartupPath, folder);
+                if (!Directory.Exists(to)) _created.Add(to);
+                Directory.CreateDirectory(to);
+                foreach (string file in Directory.GetFiles(System.IO.Path.Combine(from, folder)))
+                {
+                    _copied.Add(System.IO.Path.Combine(to, System.IO.Path.GetFileName(file)));
+                    File.Copy(file, _copied.Last(), true);
+                }
+            }
+
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            _root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            _site.Prefixes.Add(_root);
+            _site.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+
+            Global.config.setValue("SaveFolder", _saveFolder, false);
+            Global.config.setValue("ResourceSaveRenameMode", "ResourceFileURL", false);
+        }
+
+        /// <summary>
+        /// index.html links p1.html; index has images 1-4, p1 has 5-8 (relative and root links).
+        /// Images are served slowly so a run can be stopped part way.
+        /// </summary>
+        private void Serve()
+        {
+            while (_site.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = _site.GetContext(); } catch (Exception) { return; }
+                string path = context.Request.Url.AbsolutePath;
+                string body = path == "/index.html"
+                    ? "<html><head><title>Home</title></head><a href=\"p1.html\">1</a><img src=\"img/1.png\"><img src=\"/img/2.png\"><img src=\"img/3.png\"><img src=\"img/4.png\"></html>"
+                    : path == "/p1.html"
+                    ? "<html><head><title>P1</title></head><img src=\"img/5.png\"><img src=\"img/6.png\"><img src=\"img/7.png\"><img src=\"img/8.png\"></html>"
+                    : path.StartsWith("/img/") ? "image" + path : null;
+                if (path.StartsWith("/img/")) Thread.Sleep(150);
+                context.Response.StatusCode = body == null ? 404 : 200;
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(body ?? "");
+                context.Response.OutputStream.Write(data, 0, data.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            DrillManager.Instance.Stop();
+            GatherManager.Instance.Stop();
+            TaskRunStatusManager.Instance.Status = TaskRunStatus.Planing;
+            _site.Close();
+            if (Directory.Exists(_saveFolder)) Directory.Delete(_saveFolder, true);
+            _copied.ForEach(File.Delete);
+            _created.ForEach(folder => Directory.Delete(folder, true));
+        }
+
+        private static TemplateObject LoadShipped()
+        {
+            return TemplateManager.getLocalUsableTemplate().Single(t => t.MaterialNumber == "Spider001");
+        }
+
+        /// <summary>
+        /// Starts the run as MainForm's Start button does (without its dialogs).
+        /// </summary>
+        private void StartRun(int gatherThreads)
+        {
+            TemplateObject template = LoadShipped();
+            TemplateManager.CurrentTemplate = template;
+            List<string> urls = template.getPlugIn().getStartURL(_root + "index.html");
+            DrillManager.Instance.Init();
+            DrillManager.Instance.Start(urls, 2);
+            GatherManager.Instance.Start(gatherThreads);
+            TaskRunStatusManager.Instance.Status = TaskRunStatus.Searching;
+        }
+
+        private string[] SavedFiles()
+        {
+            return Directory.Exists(_saveFolder) ? Directory.GetFiles(_saveFolder).Select(f => System.IO.Path.GetFileName(f)).OrderBy(f => f).ToArray() : new string[0];
+        }
+
+        [Fact]
+        public void ShippedTemplateLoadsWithItsPlugInAndIsUnlicensed()
+        {
+            TemplateObject template = LoadShipped();
+
+            Assert.Equal("SpiderMode", template.getPlugIn().GetType().Name);
+            Assert.False(template.hasLicense());
+            Assert.EndsWith("(试用版)", template.Name);
+            Assert.Equal(new List<string> { "http://example.test/a.html" }, template.getPlugIn().getStartURL("see http://example.test/a.html"));
+        }
+
+        [Fact]
+        public void DrillAndGatherSaveEveryImageIntoTheChosenFolder()
+        {
+            StartRun(3);
+
+            // MainForm's status timer: Searching until the drill is over, then Downloading until
+            // the gather is over.
+            for (int i = 0; i < 300 && TaskRunStatusManager.Instance.Status != TaskRunStatus.Over; i++)
+            {
+                Thread.Sleep(100);
+                if (TaskRunStatusManager.Instance.Status == TaskRunStatus.Searching && DrillManager.Instance.IsOver())
+                    TaskRunStatusManager.Instance.Status = TaskRunStatus.Downloading;
+                else if (TaskRunStatusManager.Instance.Status == TaskRunStatus.Downloading && GatherManager.Instance.IsOver())
+                    TaskRunStatusManager.Instance.Status = TaskRunStatus.Over;
+            }
+
+            Assert.Equal(TaskRunStatus.Over, TaskRunStatusManager.Instance.Status);
+            Assert.Equal(8, GatherManager.Instance.FinishedCount);
+            string host = new Uri(_root).Host + "：" + new Uri(_root).Port;
+            Assert.Equal(Enumerable.Range(1, 8).Select(n => host + "-img-" + n + ".png").OrderBy(f => f), SavedFiles());
+            Assert.Equal("image/img/2.png", File.ReadAllText(System.IO.Path.Combine(_saveFolder, host + "-img-2.png")));
+        }
+
+        [Fact]
+        public void UnlicensedRunStopsAfterFiveItems()
+        {
+            using (MainForm form = new MainForm())
+            {
+                MethodInfo tick = typeof(MainForm).GetMethod("timerCheck_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
+                StartRun(1);
+
+                for (int i = 0; i < 600 && TaskRunStatusManager.Instance.Status != TaskRunStatus.Planing; i++)
+                {
+                    Thread.Sleep(20);
+                    tick.Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+
+                Assert.Equal(TaskRunStatus.Planing, TaskRunStatusManager.Instance.Status);
+                Thread.Sleep(500);
+                int saved = SavedFiles().Length;
+                Assert.InRange(saved, 5, 6);
+                Control label = form.Controls.Find("lblProgressInfo", true).Single();
+                Assert.Equal("程序出错，停止采集", label.Text);
+            }
+        }
+    }
+}
