@@ -59,8 +59,9 @@ namespace Landeria.Tests
         }
 
         /// <summary>
-        /// index.html links p1.html; index has images 1-4, p1 has 5-8 (relative and root links).
-        /// Images are served slowly so a run can be stopped part way.
+        /// index.html (images 1-2) links sub/p1.html (images 3-4), which links p2.html, that is
+        /// sub/p2.html (images 5-8); links are page-relative, "../" and root-relative. Images are
+        /// served slowly so a run can be stopped part way.
         /// </summary>
         private void Serve()
         {
@@ -70,9 +71,11 @@ namespace Landeria.Tests
                 try { context = _site.GetContext(); } catch (Exception) { return; }
                 string path = context.Request.Url.AbsolutePath;
                 string body = path == "/index.html"
-                    ? "<html><head><title>Home</title></head><a href=\"p1.html\">1</a><img src=\"img/1.png\"><img src=\"/img/2.png\"><img src=\"img/3.png\"><img src=\"img/4.png\"></html>"
-                    : path == "/p1.html"
-                    ? "<html><head><title>P1</title></head><img src=\"img/5.png\"><img src=\"img/6.png\"><img src=\"img/7.png\"><img src=\"img/8.png\"></html>"
+                    ? "<html><head><title>Home</title></head><a href=\"sub/p1.html\">1</a><img src=\"img/1.png\"><img src=\"/img/2.png\"></html>"
+                    : path == "/sub/p1.html"
+                    ? "<html><head><title>P1</title></head><a href=\"p2.html\">2</a><img src=\"../img/3.png\"><img src=\"/img/4.png\"></html>"
+                    : path == "/sub/p2.html"
+                    ? "<html><head><title>P2</title></head><img src=\"../img/5.png\"><img src=\"../img/6.png\"><img src=\"/img/7.png\"><img src=\"../img/8.png\"></html>"
                     : path.StartsWith("/img/") ? "image" + path : null;
                 if (path.StartsWith("/img/")) Thread.Sleep(150);
                 context.Response.StatusCode = body == null ? 404 : 200;

@@ -318,10 +318,9 @@ namespace Obremex.Download.PlugIn
             foreach (HtmlLink hLink in links.Values) {
 
                 // 补全URL
+                // A relative link is completed against the page URL (its folder, or the site root for "/").
                 if (!hLink.URL.StartsWith("http://")) {
-                    string antiSlash = hLink.URL.StartsWith("/") ? "" : "/";
-                    string Domain = Landeria.CommonLib.Net.Uri.getDomain(spider.url);
-                    hLink.URL = "http://" + Domain + antiSlash + hLink.URL;
+                    hLink.URL = new System.Uri(new System.Uri(spider.url), hLink.URL).AbsoluteUri;
                 }
                 // Unescapes ampersands after de-duplication, so "a?x=1&amp;y=2" and "a?x=1&y=2"
                 // can both produce children with the same URL.
@@ -373,10 +372,9 @@ namespace Obremex.Download.PlugIn
                 foreach (HtmlLink hLink in links.Values) {
 
                     // 补全URL
+                    // A relative link is completed against the page URL (its folder, or the site root for "/").
                     if (!hLink.URL.StartsWith("http://")) {
-                        string antiSlash = hLink.URL.StartsWith("/") ? "" : "/";
-                        string Domain = Landeria.CommonLib.Net.Uri.getDomain(spider.url);
-                        hLink.URL = "http://" + Domain + antiSlash + hLink.URL;
+                        hLink.URL = new System.Uri(new System.Uri(spider.url), hLink.URL).AbsoluteUri;
                     }
                     hLink.URL = hLink.URL.Replace("&amp;", "&");
                     string Number = Landeria.CommonLib.App.Cryptography.MD5.Encrypt(hLink.URL);
