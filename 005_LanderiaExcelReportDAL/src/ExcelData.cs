@@ -5,6 +5,7 @@ using Landeria.CommonLib.Common;
 using Landeria.CommonLib.Database;
 using Landeria.CommonLib.Architecture;
 using Landeria.ExcelReport.Model;
+using DALObject = Landeria.CommonLib.Database.DALObject;
 
 namespace Landeria.ExcelReport.DAL
 {
