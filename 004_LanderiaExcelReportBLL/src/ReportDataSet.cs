@@ -31,7 +31,7 @@ namespace Landeria.ExcelReport.BLL
         {
             string strFilter = string.Format("fNumber = '{0}'", (number ?? "").Replace("'", "''"));
             if (string.IsNullOrEmpty(number) || number == "0")
-                return null;
+                return new Landeria.ExcelReport.Model.ReportDataSet();
 
             Landeria.ExcelReport.Model.ReportDataSet data = getFirst<Landeria.ExcelReport.Model.ReportDataSet>("", strFilter, "");
 

@@ -52,13 +52,13 @@ namespace Landeria.ExcelReport.DAL
             string sConnectString = strConnString;
 
             this.DBControll = new DBControl();
-            // Only "SQLServer" and "Access" are matched; any other type leaves the connection type
-            // at the DBControl default with no error.
+            // Only "SQLServer" and "Access"/"OLEDB" are matched; any other type leaves the connection
+            // type at the DBControl default with no error.
             if (strType == "SQLServer")
             {
                 this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
             }
-            else if (strType == "Access")
+            else if (strType == "Access" || strType == "OLEDB")
             {
                 this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
             }

@@ -33,14 +33,15 @@ namespace Landeria.ExcelReport.DAL
         /// <param name="strConn"></param>
         public void setServerInfo(string type, string strConn)
         {
-            // Call this before getDS; the type must be "SQLServer" or "OLEDB" exactly, and any
-            // other value throws.
+            // Call this before getDS; the type must be "SQLServer", "OLEDB" or "Access" exactly,
+            // and any other value throws.
             switch (type)
             {
                 case "SQLServer":
                     this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
                     break;
                 case "OLEDB":
+                case "Access":
                     this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
                     break;
                 default:

@@ -43,13 +43,13 @@ namespace Landeria.ExcelReport.DAL
             // Replaces any earlier DBControl, so the last string tested becomes the connection
             // this object uses afterwards.
             this.DBControll = new DBControl();
-            // Type names must match exactly and are case-sensitive; "Access" maps to OleDb here,
-            // unlike ExcelData, which expects "OLEDB".
+            // Type names must match exactly and are case-sensitive; "Access" and "OLEDB" map to
+            // OleDb, as in ExcelData.
             if (strType == "SQLServer")
             {
                 this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
             }
-            else if (strType == "Access")
+            else if (strType == "Access" || strType == "OLEDB")
             {
                 this.DBControll.DBConnType = DBControl.DBConnectType.DBConnectType_OLEDB;
             }

@@ -145,6 +145,8 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             Int32 iMergeStart = iStart;
             foreach (Int32 iColMerge in arrayColGroup)
             {
+                strAlias = "";
+                iMergeStart = iStart;
                 Int32 iCursorEnd = iStart;
                 for (; iCursorEnd < iEnd; iCursorEnd++)
                 {
