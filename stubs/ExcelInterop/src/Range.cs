@@ -3,6 +3,7 @@
 // EntireRow.Insert and EntireRow.Hidden). Row and column indexes given to Cells are 1-based and
 // relative to the block, as in Excel; the block may be indexed past its end.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.Formula;
@@ -204,8 +205,21 @@ namespace Microsoft.Office.Interop.Excel
         public object Insert(object Shift, object CopyOrigin)
         {
             int n = lastRow - firstRow + 1;
+            // NPOI 2.7.2's ShiftRows drops merged regions, so they are taken off and put back moved
+            // (a region the new rows fall inside grows, as in Excel).
+            List<CellRangeAddress> regions = new List<CellRangeAddress>(sheet.MergedRegions);
+            for (int i = sheet.NumMergedRegions - 1; i >= 0; i--)
+                sheet.RemoveMergedRegion(i);
             if (firstRow <= sheet.LastRowNum)
                 sheet.ShiftRows(firstRow, sheet.LastRowNum, n, true, false);
+            foreach (CellRangeAddress region in regions)
+            {
+                if (region.FirstRow >= firstRow)
+                    region.FirstRow += n;
+                if (region.LastRow >= firstRow)
+                    region.LastRow += n;
+                sheet.AddMergedRegion(region);
+            }
             IRow below = sheet.GetRow(firstRow + n);
             for (int r = firstRow; r < firstRow + n; r++)
             {
