@@ -21,8 +21,12 @@ using Landeria.CommonLib.Common;
 using Landeria.CommonLib.IO;
 using Landeria.ExcelReport.BLL;
 using Landeria.ExcelReport.Admin;
+using Landeria.CommonLib.Windows;
 
 using Menu = Landeria.Framework.Model.Menu;
+using Catalog = Landeria.Framework.Model.Catalog;
+using License = Landeria.Framework.BLL.Common.License;
+using WebBrowser = Landeria.Framework.UI.Winform.WebBrowser;
 using excelModel = Landeria.ExcelReport.Model;
 using excelBLL = Landeria.ExcelReport.BLL;
 
@@ -31,9 +35,8 @@ namespace Landeria.ExcelReport
     public partial class MainForm : Form
     {
         /// <summary>
-        /// Records the close box of the most recently drawn tab, not of a chosen tab.
-        /// tabControlRight_Click tests the mouse against this rectangle, so it holds whichever tab
-        /// DrawItem painted last.
+        /// The close box of a tab: DrawItem sets it for the tab it paints, tabControlRight_Click for
+        /// the selected tab before testing the mouse against it.
         /// </summary>
         protected Rectangle myTabRect;
         const int CLOSE_SIZE = 14;
@@ -58,14 +61,15 @@ namespace Landeria.ExcelReport
             if (!license.load(Application.StartupPath))
             {
                 RegProductForm regProductForm = new RegProductForm();
+                regProductForm._rootpath = string.Format("{0}\\", Application.StartupPath);
                 regProductForm.Show();
             }
             License.AuthenticationReason reasone =  license.verify();
             // If verification fails, Load stops at this point. No home tab is added and the title
             // is not taken from config, but the menu built by initMenu stays in place.
-            if (reasone != License.AuthenticationReason.NoError)
+            if (reasone != License.AuthenticationReason.Valid)
             {
-                MessageForm.showMessage(license.getReasonDescription(license.lastAuthenticationReason));
+                MessageForm.showMessage(license.getReasonDescription(reasone));
                 return;
             }
 
@@ -391,17 +395,17 @@ namespace Landeria.ExcelReport
             //点击叉号
             Point p = this.PointToClient(System.Windows.Forms.Control.MousePosition);
             // The click position is in form coordinates, so each test first subtracts the tab
-            // control's location. Because only the last drawn rectangle is checked, a hit always
-            // closes the SelectedTab, whichever header was clicked.
+            // control's location. The box tested is the one of the selected (clicked) tab.
+            myTabRect = this.tabControlRight.GetTabRect(this.tabControlRight.SelectedIndex);
+            myTabRect.Offset(myTabRect.Width - (CLOSE_SIZE + 3), 2);
+            myTabRect.Size = new Size(CLOSE_SIZE, CLOSE_SIZE);
             if (p.X - tabControlRight.Location.X > myTabRect.X)
             {
-                if (p.X - tabControlRight.Location.X < myTabRect.X + tabControlRight.Width)
+                if (p.X - tabControlRight.Location.X < myTabRect.X + myTabRect.Width)
                 {
                     if (p.Y - tabControlRight.Location.Y > myTabRect.Y)
                     {
-                        // The vertical check compares the offset with the box height alone, not
-                        // with Y plus the height.
-                        if (p.Y - tabControlRight.Location.Y < myTabRect.Height)
+                        if (p.Y - tabControlRight.Location.Y < myTabRect.Y + myTabRect.Height)
                         {
                             this.tabControlRight.TabPages.Remove(this.tabControlRight.SelectedTab);
                         }

@@ -14,7 +14,7 @@ namespace Landeria.ExcelReport.BLL
             if (string.IsNullOrEmpty(fID) || fID == "0")
                 return "无";
 
-            Landeria.ExcelReport.Model.ReportDataSet data = getByID<Landeria.ExcelReport.Model.ReportDataSet>(fID);
+            Landeria.ExcelReport.Model.DataCenter data = getByID<Landeria.ExcelReport.Model.DataCenter>(fID);
             if (!data.isValid)
                 return "";
 

@@ -246,7 +246,16 @@ namespace Landeria.Framework.BLL.Common
             // 载入秘钥
             Landeria.CommonLib.Common.RSA oRSA = new Landeria.CommonLib.Common.RSA();
             oRSA.rootPath = rootPath;
-            oRSA.loadPrivateKey();
+            // 没有密钥文件时授权码无法解析
+            try
+            {
+                oRSA.loadPrivateKey();
+            }
+            catch (Exception ex)
+            {
+                Landeria.CommonLib.Common.Log.OutputException(ex);
+                return false;
+            }
 
             String myContent = oRSA.DecryptData(regcode);
 
