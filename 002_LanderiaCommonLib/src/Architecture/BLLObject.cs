@@ -26,7 +26,7 @@ namespace Landeria.CommonLib.Architecture
         {
             if (objDAL == null)
             {
-                objDAL = createTableObject();
+                objDAL = createDALObject();
             }
             return objDAL;
         }

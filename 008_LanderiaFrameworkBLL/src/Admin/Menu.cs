@@ -41,7 +41,7 @@ namespace Landeria.Framework.BLL.Admin
             // 如果正好是 根菜单
             if (myMenu != null && myMenu.parentID == BLL.Common.Setting.DB_DefaultParentID)
             {
-                rootID = (myMenu.parentID).ToString();
+                rootID = (myMenu.id).ToString();
             }
             else
             {

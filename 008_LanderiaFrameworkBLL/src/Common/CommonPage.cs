@@ -49,6 +49,7 @@ namespace Landeria.Framework.BLL.Common
         {
             // 设置标题 
             doSetTitle();
+            base.OnLoadComplete(e);
         }
 
         #endregion

@@ -73,9 +73,9 @@ namespace Landeria.CommonLib.UI.WebForm
             // are kept, but trimmed.
             this.CssClass = this.CssClass.Trim() == String.Empty ? css_table : this.CssClass.Trim();
 
-            if (this.ViewState["SortExpression"] == null)
+            if (this.ViewState["SORTEXPRESSION"] == null)
             {
-                this.ViewState["SortExpression"] = "";
+                this.ViewState["SORTEXPRESSION"] = "";
             }
         }        
 

@@ -38,7 +38,7 @@ namespace Landeria.CommonLib.Web.Common
         public void showMessage(string strMessage)
         {
             string b = string.Format("alert('{0}');", HttpUtility.JavaScriptStringEncode(strMessage));
-            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
         }
         public void showMessageAndClose(string strMessage)
         {
@@ -49,7 +49,7 @@ namespace Landeria.CommonLib.Web.Common
         public void close(bool isConfirm)
         {
             string b = Client.Script.getCloseScript(isConfirm);
-            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
         }
         public void showError(string strError)
         {
@@ -88,7 +88,7 @@ namespace Landeria.CommonLib.Web.Common
         {
             name = name + "_" + DateTime.Now.Ticks.ToString();
             string b = string.Format("window.open('{0}','{1}','toolbar=no,status=no,height=500,resizable=yes')", HttpUtility.JavaScriptStringEncode(url), HttpUtility.JavaScriptStringEncode(name));
-            Page.ClientScript.RegisterStartupScript(GetType(), "", b, true);
+            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
         }
         public string checkInputValue(string strValue)
         {
