@@ -1,6 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/Site.master" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="Landeria.WebExample.DefaultPage" Title="菜单一览" %>
 <asp:Content ContentPlaceHolderID="Main" runat="server">
-    <lw:LanderiaDataGrid ID="grid" runat="server" AllowPaging="true" PageSize="5" AutoGenerateColumns="false" MultiPageShowMode="DropListMode">
+    <lw:LanderiaDataGrid ID="grid" runat="server" AllowPaging="true" PageSize="10" AutoGenerateColumns="false" MultiPageShowMode="DropListMode">
         <Columns>
             <asp:BoundColumn DataField="fID" HeaderText="编号" />
             <asp:BoundColumn DataField="fName" HeaderText="名称" />

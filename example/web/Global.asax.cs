@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using Landeria.CommonLib.App;
+using Landeria.CommonLib.Database;
 
 namespace Landeria.WebExample
 {
@@ -10,6 +12,15 @@ namespace Landeria.WebExample
             // config.xml beside the pages holds the connection string the DAL reads.
             Landeria.CommonLib.App.Global.config.appType = AppType.WebForm;
             Landeria.CommonLib.App.Global.config.loadConfig();
+
+            // The example's own users, rights and menus, once, on a database that has no user yet.
+            DBControl db = new DBControl();
+            db.DBConnType = DBControl.DBConnectType.DBConnectType_SQLDB;
+            db.DBConnect.DBConnString = Landeria.CommonLib.App.Global.config.getValue("ConnectStringForLanderia");
+            if (db.DBConnect.testConnect() && !db.DBConnect.hasRecord("tUser", ""))
+            {
+                db.DBConnect.execute(File.ReadAllText(Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "App_Data", "example.sql")));
+            }
         }
     }
 }

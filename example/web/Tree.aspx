@@ -1,6 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/Site.master" AutoEventWireup="true" CodeBehind="Tree.aspx.cs" Inherits="Landeria.WebExample.TreePage" Title="用户与菜单树" %>
 <asp:Content ContentPlaceHolderID="Main" runat="server">
-    <lu:GridView ID="users" runat="server" AllowPaging="true" PageSize="2" AutoGenerateColumns="false">
+    <lu:GridView ID="users" runat="server" AllowPaging="true" PageSize="1" AutoGenerateColumns="false">
         <Columns>
             <asp:BoundField DataField="fID" HeaderText="编号" />
             <asp:BoundField DataField="fLoginName" HeaderText="登录名" />

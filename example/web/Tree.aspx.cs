@@ -27,13 +27,16 @@ namespace Landeria.WebExample
             users.DataBind();
         }
 
-        // The menu tree from tMenu; each node keeps its URL as custom_data.
+        // The menu tree from tMenu; each node keeps its URL as custom_data, a menu with children
+        // shows the library's folder image (TreeViewWithFolder's Image_url).
         private void bindTree()
         {
+            string folder = ResolveUrl("~/Images/TreeView/folder.png");
             DataTable menus = new Landeria.Framework.BLL.Admin.Menu().getDT("", "", "fLevel,fParentID,fOrder");
             foreach (DataRow dr in menus.Rows)
             {
-                LanderiaTreeNodeWeb node = new LanderiaTreeNodeWeb(dr["fName"].ToString(), dr["fID"].ToString(), "", "", "", dr["fURL"].ToString());
+                LanderiaTreeNodeWeb node = new LanderiaTreeNodeWeb(dr["fName"].ToString(), dr["fID"].ToString(),
+                    dr["fHasChild"].ToString() == "1" ? folder : "", "", "", dr["fURL"].ToString());
                 TreeNode parent = tree.findNode(dr["fParentID"].ToString());
                 if (parent.Value == dr["fParentID"].ToString())
                     parent.ChildNodes.Add(node);

@@ -68,7 +68,7 @@ namespace Landeria.CommonLib.UI.WebForm
         /// <param name="e"></param>
         protected override void OnInit(EventArgs e)
         {
-            
+            base.OnInit(e);
             // An empty or whitespace CssClass is replaced by the default table class. Other values
             // are kept, but trimmed.
             this.CssClass = this.CssClass.Trim() == String.Empty ? css_table : this.CssClass.Trim();
