@@ -27,6 +27,7 @@ namespace Landeria.Tests
     {
         readonly TdsServer db;
         readonly Process host;
+        readonly string site;
         public readonly string ConnectString;
         public readonly string Url;
 
@@ -34,7 +35,7 @@ namespace Landeria.Tests
         {
             string repo = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "example", "web", "Default.aspx"))) repo = Path.GetDirectoryName(repo.TrimEnd('/', '\\'));
-            string site = Path.Combine(Path.GetTempPath(), "landeria-web-" + Guid.NewGuid().ToString("N"));
+            site = Path.Combine(Path.GetTempPath(), "landeria-web-" + Guid.NewGuid().ToString("N"));
             CopyFolder(Path.Combine(repo, "example", "web"), site);
 
             db = new TdsServer(site + ".db", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Landeria.sql"));
@@ -64,7 +65,10 @@ namespace Landeria.Tests
         public void Dispose()
         {
             if (!host.HasExited) host.Kill();
+            host.WaitForExit();
             db.Stop();
+            Directory.Delete(site, true);
+            File.Delete(site + ".db");
         }
     }
 
