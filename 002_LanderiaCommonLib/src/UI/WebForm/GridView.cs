@@ -68,14 +68,14 @@ namespace Landeria.CommonLib.UI.WebForm
         /// <param name="e"></param>
         protected override void OnInit(EventArgs e)
         {
-            
+            base.OnInit(e);
             // An empty or whitespace CssClass is replaced by the default table class. Other values
             // are kept, but trimmed.
             this.CssClass = this.CssClass.Trim() == String.Empty ? css_table : this.CssClass.Trim();
 
-            if (this.ViewState["SortExpression"] == null)
+            if (this.ViewState["SORTEXPRESSION"] == null)
             {
-                this.ViewState["SortExpression"] = "";
+                this.ViewState["SORTEXPRESSION"] = "";
             }
         }        
 
