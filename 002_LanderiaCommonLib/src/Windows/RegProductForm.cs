@@ -29,6 +29,7 @@ namespace Landeria.CommonLib.Windows
             Button buttonOK = new Button { Text = "注册", Left = 200, Top = 130 };
             Button buttonCancel = new Button { Text = "关闭", Left = 285, Top = 130, DialogResult = DialogResult.Cancel };
             buttonOK.Click += buttonOK_Click;
+            buttonCancel.Click += delegate { Close(); };
             Controls.AddRange(new Control[] { textBoxUsername, textBoxRegCode, labelResult, buttonOK, buttonCancel });
             AcceptButton = buttonOK;
             CancelButton = buttonCancel;

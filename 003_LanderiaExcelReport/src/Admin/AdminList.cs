@@ -32,6 +32,7 @@ namespace Landeria.ExcelReport.Admin
             this.order = order;
 
             grid.Dock = DockStyle.Fill;
+            grid.AllowUserToAddRows = false;
             grid.AllowUserToDeleteRows = false;
             grid.DataError += delegate { };
             panelButtons.Dock = DockStyle.Top;
@@ -39,6 +40,7 @@ namespace Landeria.ExcelReport.Admin
             Controls.Add(grid);
             Controls.Add(panelButtons);
             addButton("刷新", delegate { refresh(); });
+            addButton("新增", delegate { add(); });
             addButton("保存", delegate { save(); });
             addButton("删除", delegate { delete(); });
             Load += delegate { refresh(); };
@@ -104,6 +106,16 @@ namespace Landeria.ExcelReport.Admin
         {
             Exception ex = bll.getLastException();
             return ex == null ? "" : ex.Message;
+        }
+
+        /// <summary>
+        /// 新增一行，填写后保存
+        /// </summary>
+        public void add()
+        {
+            table.Rows.Add(table.NewRow());
+            grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[grid.Columns.Count > 1 ? 1 : 0];
+            grid.Focus();
         }
 
         public void save()
