@@ -383,7 +383,6 @@ namespace Landeria.ExcelReport
 
                     Point pt5 = new Point(myTabRect.X - 50, 4);
                 }
-                e.Graphics.Dispose();
             }
             catch (System.Exception)
             {

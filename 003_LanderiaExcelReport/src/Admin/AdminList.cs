@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using Landeria.CommonLib.Architecture;
@@ -19,11 +18,6 @@ namespace Landeria.ExcelReport.Admin
         protected DataGridView grid = new DataGridView();
         protected FlowLayoutPanel panelButtons = new FlowLayoutPanel();
 
-        /// <summary>
-        /// 外键列的下拉选择：列名 → 含 fID、fName 的表
-        /// </summary>
-        protected Dictionary<string, DataTable> lookups = new Dictionary<string, DataTable>();
-
         public AdminList(BLLObject<TDAL> bll, string select, string where, string order)
         {
             this.bll = bll;
@@ -34,7 +28,6 @@ namespace Landeria.ExcelReport.Admin
             grid.Dock = DockStyle.Fill;
             grid.AllowUserToAddRows = false;
             grid.AllowUserToDeleteRows = false;
-            grid.DataError += delegate { };
             panelButtons.Dock = DockStyle.Top;
             panelButtons.Height = 32;
             Controls.Add(grid);
@@ -55,34 +48,16 @@ namespace Landeria.ExcelReport.Admin
         }
 
         /// <summary>
-        /// 读取前准备条件与下拉选择
-        /// </summary>
-        protected virtual void prepare() { }
-
-        /// <summary>
         /// 读取后、绑定前调整表
         /// </summary>
         protected virtual void bind() { }
 
         public void refresh()
         {
-            prepare();
             table = bll.getDT(select, where, order);
             bind();
-            grid.DataSource = null;
-            grid.AutoGenerateColumns = false;
-            grid.Columns.Clear();
-            foreach (DataColumn column in table.Columns)
-            {
-                DataTable lookup;
-                DataGridViewColumn gridColumn = lookups.TryGetValue(column.ColumnName, out lookup)
-                    ? new DataGridViewComboBoxColumn { DataSource = lookup, ValueMember = "fID", DisplayMember = "fName" }
-                    : (DataGridViewColumn)new DataGridViewTextBoxColumn();
-                gridColumn.DataPropertyName = gridColumn.Name = gridColumn.HeaderText = column.ColumnName;
-                gridColumn.ReadOnly = column.ColumnName == "fID";
-                grid.Columns.Add(gridColumn);
-            }
             grid.DataSource = table;
+            if (grid.Columns.Contains("fID")) grid.Columns["fID"].ReadOnly = true;
         }
 
         /// <summary>

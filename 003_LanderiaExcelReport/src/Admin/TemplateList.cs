@@ -1,7 +1,6 @@
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using Landeria.CommonLib.Common;
 
 namespace Landeria.ExcelReport.Admin
 {
@@ -19,14 +18,6 @@ namespace Landeria.ExcelReport.Admin
             : base(new Landeria.ExcelReport.BLL.Template(), "fID,fName,fCatalogID,fExcelFilePath,fDescription,fRightCodeID", "", "fID")
         {
             addButton("选择文件", delegate { chooseFile(); });
-        }
-
-        protected override void prepare()
-        {
-            Landeria.Framework.BLL.Admin.Catalog catalogBLL = new Landeria.Framework.BLL.Admin.Catalog();
-            string catalogType = Global.Instance.appConfig.getValue("ExcelCatalogType");
-            string condition = string.Format("fType={0}", catalogBLL.getDALObject().DBControll.DBConnect.sqlValue(catalogType));
-            lookups["fCatalogID"] = catalogBLL.getDT("fID,fName", condition, "fLevel, fParentID, fOrder");
         }
 
         public void chooseFile()

@@ -61,10 +61,6 @@ namespace Landeria.Framework.UI.Winform.Catalog
             : base(new Landeria.Framework.BLL.Admin.Catalog(), "", "", "fLevel, fParentID, fOrder")
         {
             this.catalogType = catalogType;
-        }
-
-        protected override void prepare()
-        {
             where = string.Format("fType={0}", bll.getDALObject().DBControll.DBConnect.sqlValue(catalogType));
         }
 
