@@ -137,7 +137,7 @@ namespace Landeria.ExcelReport
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.AutoSize = true;
+            this.AutoSize = false;
             this.ClientSize = new System.Drawing.Size(623, 221);
             this.Controls.Add(this.toolStrip1);
             this.Controls.Add(this.landeriaTreeViewMenu);

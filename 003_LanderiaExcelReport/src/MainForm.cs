@@ -395,6 +395,7 @@ namespace Landeria.ExcelReport
             Point p = this.PointToClient(System.Windows.Forms.Control.MousePosition);
             // The click position is in form coordinates, so each test first subtracts the tab
             // control's location. The box tested is the one of the selected (clicked) tab.
+            if (this.tabControlRight.SelectedIndex < 0) return;
             myTabRect = this.tabControlRight.GetTabRect(this.tabControlRight.SelectedIndex);
             myTabRect.Offset(myTabRect.Width - (CLOSE_SIZE + 3), 2);
             myTabRect.Size = new Size(CLOSE_SIZE, CLOSE_SIZE);
