@@ -27,6 +27,7 @@ using Menu = Landeria.Framework.Model.Menu;
 using Catalog = Landeria.Framework.Model.Catalog;
 using License = Landeria.Framework.BLL.Common.License;
 using WebBrowser = Landeria.Framework.UI.Winform.WebBrowser;
+using File = System.IO.File;
 using excelModel = Landeria.ExcelReport.Model;
 using excelBLL = Landeria.ExcelReport.BLL;
 
