@@ -85,7 +85,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     if( !string.IsNullOrEmpty( web_uid ) )
                     {
                         // count=9999999 asks for all albums in one page, so no paging is done.
-                        string url = string.Format( "http://photo.weibo.com/albums/get_all?uid={0}&page=1&count=9999999" , UserArgs[ 1 ] );
+                        // The reply is asked for as JSONP, the form level 1 reads.
+                        string url = string.Format( "http://photo.weibo.com/albums/get_all?uid={0}&page=1&count=9999999&callback=_Callback" , UserArgs[ 1 ] );
                         string md5Value = Landeria.CommonLib.App.Cryptography.MD5.Encrypt( url );
 
                         SpiderObject se = SpiderObject.createChild( spider , url , md5Value );
@@ -141,11 +142,10 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                                     break;
                                 }
 
-                                // This URL reads UserArgs[2], which nothing in this class adds;
-                                // with fewer than three entries the indexer throws.
+                                // The album's photo list for the uid found at level 0, as JSONP.
                                 string url =
-                                    string.Format( "http://{2}/fcgi-bin/fcg_list_photo_v2?inCharset=gbk&outCharset=gbk&hostUin={0}&notice=0&callbackFun=&format=jsonp&plat=qzone&source=qzone&appid=4&uin=0&albumid={1}&t=0.9763213575351983&g_tk=5381" ,
-                                        UserArgs[ 0 ] , albumid , UserArgs[ 2 ] );
+                                    string.Format( "http://photo.weibo.com/photos/get_all?uid={0}&album_id={1}&count=9999999&page=1&callback=_Callback" ,
+                                        UserArgs[ 1 ] , albumid );
                                 JValue name = one["name"] as JValue;
                                 if( name == null )
                                 {
