@@ -261,7 +261,7 @@ class Handler(BaseHTTPRequestHandler):
             for f in a[3]:
                 if name in (f, stem(f), stem(f) + '.jpg', f + '.jpg'):
                     with open(os.path.join(a[2], f), 'rb') as fh:
-                        return self.send(fh.read(), 'image/' + os.path.splitext(f)[1][1:].lower(), None)
+                        return self.send(fh.read(), 'image/' + os.path.splitext(f)[1][1:].lower().replace('jpg', 'jpeg'), None)
         self.send('no such picture', 'text/plain', status=404)
 
 
