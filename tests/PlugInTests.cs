@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using Landeria.CommonLib.App;
 using Landeria.CommonLib.App.Cryptography;
@@ -13,6 +14,7 @@ using Obremex.Download.Drill;
 using Obremex.Download.Gather;
 using Obremex.Download.PlugIn;
 using Obremex.Download.PlugIn.Obremex.Album;
+using Obremex.Download.PlugIn.Obremex.Tools;
 using Obremex.Download.Template;
 using Xunit;
 
@@ -83,8 +85,14 @@ namespace Landeria.Tests
 
         static T Load<T>(string materialNumber) where T : SpiderPlugIn, new()
         {
+            // JSPManager reads JS\QQTools.js beside the exe; the test host's folder is elsewhere.
+            JSPManager script = new JSPManager();
+            script.MSScriptControl.Language = "JavaScript";
+            script.MSScriptControl.AddCode(File.ReadAllText(Path.Combine(Repo, "012_ObremexDownloadPlugIn", "JS", "QQTools.js")));
+            typeof(JSPManager).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, script);
+
             TemplateObject template = new TemplateObject();
-            Assert.True(template.loadFromXml(Path.Combine(Repo, "012_ObremexDownloadPlugIn", "Template", materialNumber + ".xml")));
+            Assert.True(template.loadFromXml(Path.Combine(Repo, "001_ObremexDownload", "Template", materialNumber + ".xml")));
             T plugIn = new T();
             plugIn.CurrentTemplate = template;
             plugIn.load();

@@ -4,7 +4,6 @@ using System.Text;
 using System.Net;
 using System.IO;
 using System.Windows.Forms;
-using Landeria.CommonLib.Collections;
 using Landeria.CommonLib.Net;
 using Landeria.CommonLib.Util;
 using Landeria.CommonLib.IO;
@@ -20,7 +19,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
-using Landeria.CommonLib.Win32;
 
 namespace Obremex.Download.PlugIn.Obremex.Album
 {

@@ -13,6 +13,7 @@ using Obremex.Download.PlugIn.Obremex.Tools;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using Landeria.CommonLib.Util;
+using Uri = System.Uri;
 
 namespace Obremex.Download.PlugIn.Obremex.Album
 {
