@@ -42,6 +42,20 @@ namespace Obremex.Download.PlugIn.Obremex.Album
             CancelButton = btnClose;
         }
 
+        /// <summary>
+        /// The plug-ins open this form from a crawl thread; it is shown on the thread of the
+        /// program's window, as under Mono a modal form on another thread stops that window's timers.
+        /// </summary>
+        public new DialogResult ShowDialog()
+        {
+            Form main = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            if (main != null && main.InvokeRequired)
+            {
+                return (DialogResult)main.Invoke(new Func<DialogResult>(() => base.ShowDialog(main)));
+            }
+            return base.ShowDialog();
+        }
+
         /// <summary>The QQ whose space or group is to be read.</summary>
         public string HostQQ
         {

@@ -292,9 +292,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     break;
             }
 
-            // Encoding.Default matches the gbk output charset requested in the URL on a system
-            // whose ANSI code page is GBK. The timeout is 20 seconds.
-            string content = Landeria.CommonLib.Net.Download.Instance.getStringDataFromUrl(strUrlAlbumHeader, "", Encoding.Default, 20000);
+            // Read as GBK, the output charset requested in the URL. The timeout is 20 seconds.
+            string content = Landeria.CommonLib.Net.Download.Instance.getStringDataFromUrl(strUrlAlbumHeader, "", Encoding.GetEncoding("GBK"), 20000);
             listSpiders = DoPhotoList(spider, content);
 
             return listSpiders;
