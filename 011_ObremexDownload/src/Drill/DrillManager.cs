@@ -381,6 +381,12 @@ namespace Obremex.Download.Drill
             {
                 iTotalCount = this.mHTSpider.Count;
                 iDownloadCount = this.mMTDownload.GetDownloadURLCount();
+                // A page still being taken apart by its plug-in (which may be waiting on the
+                // user's QQ sign-in) counts as pending work.
+                foreach (SpiderObject spider in this.mHTSpider.Values)
+                {
+                    if (spider.status == DrillStatus.Detaching) iDownloadCount++;
+                }
             }
 
             // Any growth in the spider table resets the check count.
