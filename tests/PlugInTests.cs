@@ -200,6 +200,34 @@ namespace Landeria.Tests
         }
 
         [Fact]
+        public void QQQuestionFormSendsAnAnswerHoldingFormDelimiters()
+        {
+            File.WriteAllText(Path.Combine(data, "question.txt"), "我的猫叫什么\n咪咪&喵=1\n");
+            QQQuestionForm form = new QQQuestionForm { QQ = "10001" };
+            Timer timer = new Timer { Interval = 200 };
+            int ticks = 0;
+            timer.Tick += delegate
+            {
+                if (ticks++ == 0)
+                {
+                    form.Controls.OfType<ComboBox>().Single().Text = "我的猫叫什么";
+                    form.Controls.OfType<TextBox>().Single().Text = "咪咪&喵=1";
+                    Button ok = form.Controls.OfType<Button>().Single(b => b.Text == "确定");
+                    form.BeginInvoke(new Action(ok.PerformClick));
+                    return;
+                }
+                // Still open: close the error message and give up.
+                Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+                form.DialogResult = DialogResult.Cancel;
+            };
+            timer.Start();
+            using (timer)
+            {
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+            }
+        }
+
+        [Fact]
         public void QQGroupSignsInAndNamesTheGroup()
         {
             QQGroup plugIn = Load<QQGroup>("QQGroup");
