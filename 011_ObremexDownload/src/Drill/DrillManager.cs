@@ -370,7 +370,8 @@ namespace Obremex.Download.Drill
         int LastTotalCount = 0;
         /// <summary>
         /// The crawl counts as finished only when no new spiders have appeared and, while
-        /// Searching, the download queue stays empty for more than 10 calls in a row.
+        /// Searching, the download queue stays empty (no page queued or being taken apart) for more
+        /// than 10 calls in a row.
         /// </summary>
         public bool IsOver()
         {
