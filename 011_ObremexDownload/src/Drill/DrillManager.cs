@@ -370,7 +370,8 @@ namespace Obremex.Download.Drill
         int LastTotalCount = 0;
         /// <summary>
         /// The crawl counts as finished only when no new spiders have appeared and, while
-        /// Searching, the download queue stays empty for more than 10 calls in a row.
+        /// Searching, the download queue stays empty (no page queued or being taken apart) for more
+        /// than 10 calls in a row.
         /// </summary>
         public bool IsOver()
         {
@@ -381,6 +382,12 @@ namespace Obremex.Download.Drill
             {
                 iTotalCount = this.mHTSpider.Count;
                 iDownloadCount = this.mMTDownload.GetDownloadURLCount();
+                // A page still being taken apart by its plug-in (which may be waiting on the
+                // user's QQ sign-in) counts as pending work.
+                foreach (SpiderObject spider in this.mHTSpider.Values)
+                {
+                    if (spider.status == DrillStatus.Detaching) iDownloadCount++;
+                }
             }
 
             // Any growth in the spider table resets the check count.
