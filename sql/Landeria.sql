@@ -168,7 +168,7 @@ INSERT INTO dbo.tCompanyInfo (fName, fIsOwner, fRegCode, fHomePage) VALUES (N'La
 INSERT INTO dbo.tCatalog (fType, fName, fParentID, fLevel, fOrder) VALUES (N'ExcelReport', N'报表', 0, 1, 1);
 INSERT INTO dbo.tSetting (fCatalogID, fKey, fValue, fProductID, fDescription) VALUES (0, N'Landeria_Framework_License_ExpireWarning', N'15', 0, N'days before expiry to warn');
 INSERT INTO dbo.tSetting (fCatalogID, fKey, fValue, fProductID, fDescription) VALUES (0, N'Landeria_Framework_License_UserCountWarning', N'1', 0, N'users left before warning');
--- Menu bar of product 1: two top-level menus (fID 1 and 2), then one item per fTarget 003 MainForm handles.
+-- Menu bar of product 1: two top-level menus (fID 1 and 2), then the items under them (targets UserControl, WinForm and Shell, as 003 MainForm.Item_Click handles them).
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'报表管理', N'#', 1, 0, 1, N'', 1, 1, 1);
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'工具', N'#', 1, 0, 1, N'', 2, 1, 1);
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'数据中心', N'DataCenterManager', 1, 1, 2, N'UserControl', 1, 0, 1);
@@ -178,5 +178,4 @@ INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrd
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'SQL查询', N'SQLQuery', 1, 2, 2, N'UserControl', 1, 0, 1);
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'注册', N'RegisterManager', 1, 2, 2, N'WinForm', 2, 0, 1);
 INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'模板文件夹', N'TemplateFile', 1, 2, 2, N'Shell', 3, 0, 1);
-INSERT INTO dbo.tMenu (fName, fURL, fProductID, fParentID, fLevel, fTarget, fOrder, fHasChild, fIsShow) VALUES (N'示例报表', N'Sample.xls', 1, 2, 2, N'Excel', 4, 0, 1);
 GO

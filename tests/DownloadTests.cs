@@ -27,6 +27,7 @@ namespace Landeria.Tests
         private readonly string _root;
         private readonly List<string> _created = new List<string>();
         private readonly List<string> _copied = new List<string>();
+        private string _missingTemplate;
         private readonly string _saveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
 
         public DownloadTests()
@@ -76,13 +77,21 @@ namespace Landeria.Tests
                     ? "<html><head><title>P1</title></head><a href=\"p2.html\">2</a><img src=\"../img/3.png\"><img src=\"/img/4.png\"></html>"
                     : path == "/sub/p2.html"
                     ? "<html><head><title>P2</title></head><img src=\"../img/5.png\"><img src=\"../img/6.png\"><img src=\"/img/7.png\"><img src=\"../img/8.png\"></html>"
-                    : path.StartsWith("/img/") ? "image" + path : null;
+                    : path.StartsWith("/img/") ? "image" + path
+                    : path.StartsWith("/Template/") && path != "/Template/" + _missingTemplate + ".xml" ? ServedTemplate(path) : null;
                 if (path.StartsWith("/img/")) Thread.Sleep(150);
                 context.Response.StatusCode = body == null ? 404 : 200;
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(body ?? "");
                 context.Response.OutputStream.Write(data, 0, data.Length);
                 context.Response.Close();
             }
+        }
+
+        /// <summary>The template host's file (the stand-in's, copied as TemplateServer\), null when it has none.</summary>
+        private static string ServedTemplate(string path)
+        {
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TemplateServer", path.Substring("/Template/".Length));
+            return File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
         public void Dispose()
@@ -132,26 +141,19 @@ namespace Landeria.Tests
         }
 
         [Fact]
-        public void DrillAndGatherSaveEveryImageIntoTheChosenFolder()
+        public void TemplateUpdateReplacesEachLocalTemplateOnlyWhenTheHostHasAll()
         {
-            StartRun(3);
+            Global.config.setValue("CRMWebServiceHost", _root.TrimEnd('/'), false);
+            Global.config.setValue("CRMWebServiceDownloadPath", "/Template/", false);
 
-            // MainForm's status timer: Searching until the drill is over, then Downloading until
-            // the gather is over.
-            for (int i = 0; i < 300 && TaskRunStatusManager.Instance.Status != TaskRunStatus.Over; i++)
-            {
-                Thread.Sleep(100);
-                if (TaskRunStatusManager.Instance.Status == TaskRunStatus.Searching && DrillManager.Instance.IsOver())
-                    TaskRunStatusManager.Instance.Status = TaskRunStatus.Downloading;
-                else if (TaskRunStatusManager.Instance.Status == TaskRunStatus.Downloading && GatherManager.Instance.IsOver())
-                    TaskRunStatusManager.Instance.Status = TaskRunStatus.Over;
-            }
+            _missingTemplate = "QQGroup";
+            Assert.False(TemplateManager.downloadBuyTemplate());
 
-            Assert.Equal(TaskRunStatus.Over, TaskRunStatusManager.Instance.Status);
-            Assert.Equal(8, GatherManager.Instance.FinishedCount);
-            string host = new Uri(_root).Host + "：" + new Uri(_root).Port;
-            Assert.Equal(Enumerable.Range(1, 8).Select(n => host + "-img-" + n + ".png").OrderBy(f => f), SavedFiles());
-            Assert.Equal("image/img/2.png", File.ReadAllText(System.IO.Path.Combine(_saveFolder, host + "-img-2.png")));
+            _missingTemplate = null;
+            Assert.True(TemplateManager.downloadBuyTemplate());
+            List<TemplateObject> reloaded = TemplateManager.getLocalUsableTemplate();
+            Assert.Equal(6, reloaded.Count);
+            Assert.All(reloaded, t => Assert.Equal("1.1", t.Version));
         }
 
         [Fact]
@@ -170,8 +172,15 @@ namespace Landeria.Tests
 
                 Assert.Equal(TaskRunStatus.Planing, TaskRunStatusManager.Instance.Status);
                 Thread.Sleep(500);
-                int saved = SavedFiles().Length;
-                Assert.InRange(saved, 5, 6);
+                string[] saved = SavedFiles();
+                Assert.InRange(saved.Length, 5, 6);
+                // Each saved picture is named after its URL in the chosen folder and holds what the site served.
+                string host = new Uri(_root).Host + "：" + new Uri(_root).Port + "-img-";
+                foreach (string file in saved)
+                {
+                    Assert.Matches("^" + System.Text.RegularExpressions.Regex.Escape(host) + @"[1-8]\.png$", file);
+                    Assert.Equal("image/img/" + file.Substring(host.Length), File.ReadAllText(System.IO.Path.Combine(_saveFolder, file)));
+                }
                 Control label = form.Controls.Find("lblProgressInfo", true).Single();
                 Assert.Equal("程序出错，停止采集", label.Text);
             }

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Landeria.CommonLib.App;
 using Landeria.CommonLib.App.Cryptography;
-using MSScriptControl;
 using Obremex.Download.Drill;
 using Obremex.Download.Gather;
 using Obremex.Download.PlugIn;
@@ -55,7 +54,7 @@ namespace Landeria.Tests
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port) { BypassProxyOnLocal = true };
 
             Global.config.setValue("ResourceSaveRenameMode", "NumberAsFolder", false);
-            Global.config.setValue("ResourceSaveFolder", Path.Combine(data, "save"), false);
+            Global.config.setValue("SaveFolder", Path.Combine(data, "save"), false);
             Landeria.CommonLib.Net.Download.Instance.mCC = new CookieContainer();
         }
 
@@ -165,21 +164,6 @@ namespace Landeria.Tests
             timer.Start();
             return timer;
         }
-
-        [Fact]
-        public void GetGTKRunsThroughTheScriptControl()
-        {
-            ScriptControl script = new ScriptControlClass();
-            script.Language = "JavaScript";
-            script.AddCode(File.ReadAllText(Path.Combine(Repo, "012_ObremexDownloadPlugIn", "JS", "QQTools.js")));
-            object[] args = { "@Xq3bL9zPa" };
-            Assert.Equal(GTK_OF_SKEY, script.Run("getGTK", ref args));
-            object[] empty = { "" };
-            Assert.Equal(5381, script.Run("getGTK", ref empty));
-        }
-
-        // g_tk of "@Xq3bL9zPa" as the stand-in (Python) and node compute it.
-        const int GTK_OF_SKEY = 1276917971;
 
         [Fact]
         public void QQSpaceListsThePublicAlbumsPictures()

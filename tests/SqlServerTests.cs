@@ -109,13 +109,13 @@ namespace Landeria.Tests
         {
             Admin.Menu dal = new Admin.Menu();
             DataRow last = dal.getFirst("fName, fTarget", "fProductID = 1", "fParentID desc, fOrder desc");
-            Assert.Equal("Excel", last["fTarget"]);
+            Assert.Equal("Shell", last["fTarget"]);
             Assert.True(dal.hasRecord("fTarget = 'WinForm' And fURL = 'RegisterManager'"));
             Assert.False(dal.hasRecord("fTarget = 'None'"));
 
             // dbo.fHasRight: menus with no right code are open to any login.
             DataSet ds = dal.getMenu("nobody", "1", "2", "1");
-            Assert.Equal(4, ds.Tables[0].Rows.Count);
+            Assert.Equal(3, ds.Tables[0].Rows.Count);
 
             Assert.Equal("15", new Admin.Setting().getByKey("Landeria_Framework_License_ExpireWarning", "0", "0")["fValue"]);
         }

@@ -21,10 +21,6 @@ namespace Landeria.CommonLib.App
         }
 
         protected volatile bool mPaused = false;
-        public bool IsPaused
-        {
-            get { return mPaused; }
-        }
 
         /// <summary>
         /// Raised by RemoveAllThread; a thread runs only while the generation it started with is

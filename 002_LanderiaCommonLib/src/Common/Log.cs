@@ -1,6 +1,9 @@
 using System;
 using log4net;
 
+// The log4net section of the running program's .config file (App.config) sets where the log goes.
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace Landeria.CommonLib.Common
 {
     public class Log

@@ -209,6 +209,7 @@ namespace Obremex.Download.Drill
                     this.content = HtmlHelper.getHtmlContent(entity.data);
 
                 }
+                this.title = Regex.Match(this.content, "<title[^>]*>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups[1].Value.Trim();
                 
                 // The number is set once only, so a retried download does not register a second
                 // entry under the parent.

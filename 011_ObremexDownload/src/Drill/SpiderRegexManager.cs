@@ -50,9 +50,9 @@ namespace Obremex.Download.Drill
                     result = new SpiderDrillRule();
                     result.loadFromXml(tr);
                     break;
-                case "JsonData":
+                case "Json":
                     break;
-                case "IDGenerate":
+                case "ID":
                     break;
                 default:
                     break;
@@ -145,7 +145,7 @@ namespace Obremex.Download.Drill
                 this.Level = int.Parse(tr.GetAttribute("Level"));
                 this.Name = tr.GetAttribute("Name");
                 this.URLMatch = tr.GetAttribute("URLMatch");
-                this.SpiderType = tr.GetAttribute("SpiderType") ?? this.SpiderType;
+                this.SpiderType = tr.GetAttribute("SpiderType");
                 this.SpiderURLMatch = tr.GetAttribute("SpiderURLMatch");
                 this.SpiderURLMatchPrefix = tr.GetAttribute("SpiderURLMatchPrefix");
                 this.SpiderURLMatchSuffix = tr.GetAttribute("SpiderURLMatchSuffix");

@@ -83,15 +83,10 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Count { get { return workbook.book.NumberOfSheets; } }
 
-        /// <summary>1-based index, or the sheet name.</summary>
+        /// <summary>1-based index.</summary>
         public object this[object Index]
         {
-            get
-            {
-                ISheet sheet = Index is string ? workbook.book.GetSheet((string)Index)
-                    : workbook.book.GetSheetAt(System.Convert.ToInt32(Index) - 1);
-                return new Worksheet(workbook, sheet);
-            }
+            get { return new Worksheet(workbook, workbook.book.GetSheetAt(System.Convert.ToInt32(Index) - 1)); }
         }
 
         public IEnumerator GetEnumerator()

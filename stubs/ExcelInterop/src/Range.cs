@@ -179,13 +179,6 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Setting true merges the block; as Excel does, only the top-left value is kept.</summary>
         public object MergeCells
         {
-            get
-            {
-                foreach (CellRangeAddress region in sheet.MergedRegions)
-                    if (region.IsInRange(firstRow, firstCol))
-                        return true;
-                return false;
-            }
             set
             {
                 if (!Convert.ToBoolean(value) || Count < 2)
@@ -238,11 +231,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public object Hidden
         {
-            get
-            {
-                IRow row = sheet.GetRow(firstRow);
-                return row != null && row.ZeroHeight;
-            }
             set
             {
                 for (int r = firstRow; r <= lastRow; r++)

@@ -6,7 +6,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public interface _Worksheet
     {
-        string Name { get; }
         Range UsedRange { get; }
         Range get_Range(object Cell1, object Cell2);
     }
@@ -21,8 +20,6 @@ namespace Microsoft.Office.Interop.Excel
             this.workbook = workbook;
             this.sheet = sheet;
         }
-
-        public string Name { get { return sheet.SheetName; } }
 
         /// <summary>
         /// From the first to the last row and column holding a cell; A1 on an empty sheet.

@@ -1,0 +1,9 @@
+namespace Landeria.CommonLib.Common
+{
+    public enum AppType
+    {
+        WinForm = 0,
+        WebForm,
+        Both,
+    }
+}
