@@ -78,7 +78,7 @@ namespace Landeria.Tests
                     : path == "/sub/p2.html"
                     ? "<html><head><title>P2</title></head><img src=\"../img/5.png\"><img src=\"../img/6.png\"><img src=\"/img/7.png\"><img src=\"../img/8.png\"></html>"
                     : path.StartsWith("/img/") ? "image" + path
-                    : path.StartsWith("/Template/") && path != "/Template/" + _missingTemplate + ".xml" ? ServedTemplate(path) : null;
+                    : path.StartsWith("/Template/") ? ServedTemplate(path.Substring("/Template/".Length)) : null;
                 if (path.StartsWith("/img/")) Thread.Sleep(150);
                 context.Response.StatusCode = body == null ? 404 : 200;
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(body ?? "");
@@ -87,11 +87,11 @@ namespace Landeria.Tests
             }
         }
 
-        /// <summary>The template host's file (the stand-in's, copied as TemplateServer\), null when it has none.</summary>
-        private static string ServedTemplate(string path)
+        /// <summary>The template host's file (the stand-in's, copied as TemplateServer\), null when it has none or it is the one left out.</summary>
+        private string ServedTemplate(string name)
         {
-            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TemplateServer", path.Substring("/Template/".Length));
-            return File.Exists(file) ? File.ReadAllText(file) : null;
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TemplateServer", name);
+            return name != _missingTemplate + ".xml" && File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
         public void Dispose()
