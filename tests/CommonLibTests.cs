@@ -2,7 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using Landeria.CommonLib.App;
+using Landeria.CommonLib.Database;
+using Landeria.CommonLib.IO.Template;
 using Landeria.Framework.Model;
+using LanderiaString = Landeria.CommonLib.Common.String;
 using Xunit;
 
 namespace Landeria.Tests
@@ -41,6 +44,48 @@ namespace Landeria.Tests
             Assert.Equal(7, catalog.id);
             Assert.Null(catalog.name);
             Assert.Equal(0, catalog.parentID);
+        }
+
+        [Fact]
+        public void InputChecksTakeWholeNumbersAndKeywordsInAnyCase()
+        {
+            Assert.False(LanderiaString.IsNumeric(""));
+            Assert.False(LanderiaString.IsNumeric("-."));
+            Assert.True(LanderiaString.IsNumeric("-1.5"));
+            Assert.True(LanderiaString.IsNumeric(".5"));
+
+            Assert.Equal("", LanderiaString.Instance.InputCheckForSQL("Select all"));
+            Assert.Equal("Sandra", LanderiaString.Instance.InputCheckForSQL("Sandra"));
+            Assert.Equal("", LanderiaString.Instance.InputCheckForSQL("a;b"));
+        }
+
+        [Fact]
+        public void MoneyShowsZeroAsBlank()
+        {
+            Assert.Equal("", Landeria.CommonLib.Util.Convert.DecimalToString4ShowMoney(0m));
+        }
+
+        [Fact]
+        public void XmlTemplateSavesItsWordsAsItems()
+        {
+            string folder = System.IO.Path.GetTempPath();
+            string name = Guid.NewGuid().ToString("N");
+            XMLTemplate template = new XMLTemplate();
+            template.addReplaceWord("{Title}", "报表");
+            Assert.True(template.setFilename(folder, "", name));
+            Assert.True(template.save());
+            string file = System.IO.Path.Combine(folder, name + ".xml");
+            Assert.Contains("<Item Key=\"{Title}\" Value=\"报表\" />", File.ReadAllText(file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void OleDbFormatsNumbersAndBooleansForSql()
+        {
+            OleDBConn conn = new OleDBConn();
+            Assert.Equal("12.5", conn.sqlValue(12.5m));
+            Assert.Equal("0.25", conn.sqlValue(0.25));
+            Assert.Equal("1", conn.sqlValue(true));
         }
     }
 }

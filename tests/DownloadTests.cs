@@ -11,6 +11,7 @@ using Landeria.CommonLib.App;
 using Obremex.Download;
 using Obremex.Download.Drill;
 using Obremex.Download.Gather;
+using Obremex.Download.PlugIn;
 using Obremex.Download.Template;
 using Xunit;
 
@@ -184,6 +185,65 @@ namespace Landeria.Tests
                 Control label = form.Controls.Find("lblProgressInfo", true).Single();
                 Assert.Equal("程序出错，停止采集", label.Text);
             }
+        }
+
+        /// <summary>Reaches SpiderPlugIn's own link reader with a pattern of the test's.</summary>
+        private class LinkReader : SpiderPlugIn
+        {
+            public List<ResourceSaveInfo> Links(SpiderObject spider, string pattern)
+            {
+                return getResourceLink(spider, pattern);
+            }
+        }
+
+        [Fact]
+        public void ResourceLinksAreCompletedOnceAndNamedByTheirAddress()
+        {
+            TemplateManager.CurrentTemplate = LoadShipped();
+            SpiderObject page = SpiderObject.createRoot("http://site.test/sub/p.html", "p");
+            page.content = "<img src=\"../img/1.png\"><img src=\"../img/1.png\"><img src=\"/img/2.png\">";
+            List<ResourceSaveInfo> links = new LinkReader().Links(page, "(?<=src=\")[^\"]+");
+            Assert.Equal(new[] { "http://site.test/img/1.png", "http://site.test/img/2.png" }, links.Select(l => l.resourceURL));
+            Assert.EndsWith("site.test-img-1.png", links[0].filepath);
+
+            Global.config.setValue("ResourceSaveFolder", _saveFolder, false);
+            ResourceSaveInfo secure = ResourceSave.getResourceSaveInfo(new ResourceSaveInfo { resourceURL = "https://site.test/img/3.png" });
+            Assert.EndsWith("\\site.test-img-3.png", secure.filepath);
+        }
+
+        [Fact]
+        public void ResourcesOfOnePageNamedAfterItKeepTheirFolder()
+        {
+            TemplateObject template = LoadShipped();
+            template.ResourceRenameType = "FromResourcePage";
+            TemplateManager.CurrentTemplate = template;
+            SpiderObject page = SpiderObject.createRoot(_root + "p.html", "p");
+            Assert.True(page.downloaded(new DownloadEntity { url = page.url, data = System.Text.Encoding.UTF8.GetBytes("<html><head><title>p</title></head><img src=\"a.php\"><img src=\"b.php\"></html>") }));
+            page.DealResult();
+
+            string[] paths = GatherManager.Instance.DequeueData(1).Concat(GatherManager.Instance.DequeueData(1)).Select(r => r.filepath).OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { _saveFolder + "\\p(2).php", _saveFolder + "\\p.php" }, paths);
+        }
+
+        [Fact]
+        public void SaveThatThrowsIsRetriedThenCountedAsFailed()
+        {
+            TemplateManager.CurrentTemplate = LoadShipped();
+            Directory.CreateDirectory(_saveFolder);
+            string blocker = System.IO.Path.Combine(_saveFolder, "blocker");
+            File.WriteAllText(blocker, "a file where the folder would be");
+            GatherManager.Instance.Start(1);
+            GatherManager.Instance.AppendData(new ResourceSaveInfo { resourceURL = _root + "img/1.png", filepath = blocker + "\\1.png" });
+            for (int i = 0; i < 100 && GatherManager.Instance.FailedCount == 0; i++) Thread.Sleep(50);
+            Assert.Equal(1, GatherManager.Instance.FailedCount);
+            Assert.Equal(0, GatherManager.Instance.FinishedCount);
+        }
+
+        [Fact]
+        public void JsonModePlugInGivesItsInputAsStartAddress()
+        {
+            PlugInObject plugIn = new JsonMode();
+            Assert.Equal(new List<string> { "http://site.test/a.json" }, plugIn.getStartURL("http://site.test/a.json"));
         }
     }
 }

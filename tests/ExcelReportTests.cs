@@ -71,7 +71,10 @@ namespace Landeria.Tests
             {
                 IRow row = sheet.CreateRow(r + 1);
                 for (int c = 0; c < rows[r].Length; c++)
-                    row.CreateCell(c + 1).SetCellValue(rows[r][c]);
+                {
+                    if (rows[r][c].StartsWith("=")) row.CreateCell(c + 1).SetCellFormula(rows[r][c].Substring(1));
+                    else row.CreateCell(c + 1).SetCellValue(rows[r][c]);
+                }
             }
             using (FileStream stream = File.Create(template))
                 book.Write(stream);
@@ -119,6 +122,18 @@ namespace Landeria.Tests
         }
 
         [Fact]
+        public void TemplateRowFormulasFillEachDataRow()
+        {
+            ISheet sheet = run(true,
+                new[] { "name", "amount", "double" },
+                new[] { "SQL:{{STAFF},{fName,fAmount},{},{},{fName},{}}", "", "=C3*2" });
+
+            Assert.Equal("Ann", text(sheet, 2, 1));
+            Assert.Equal("C3*2", sheet.GetRow(2).GetCell(3).CellFormula);
+            Assert.Equal("C5*2", sheet.GetRow(4).GetCell(3).CellFormula);
+        }
+
+        [Fact]
         public void EachGroupColumnMergesItsOwnRuns()
         {
             ISheet sheet = run(true,
@@ -146,6 +161,15 @@ namespace Landeria.Tests
             Assert.Equal("Bob", text(sheet, 2, 2));
             Assert.Equal("Cid", text(sheet, 3, 2));
             Assert.Equal("end", text(sheet, 4, 1));
+        }
+
+        [Fact]
+        public void CompiledCodeRunsThroughTheLoaderFactoryOfItsOwnDomain()
+        {
+            string source = "namespace Dynamicly { public class HelloWorld : System.MarshalByRefObject, Landeria.ExcelReport.BLL.DynamicCompile.IRemoteInterface {"
+                + " public object Invoke(string name, object[] args) { return name + \" \" + args[0]; } } }";
+            BLL.DynamicCompile.Common compiler = new BLL.DynamicCompile.Common();
+            Assert.Equal("GetTime Sample.", compiler.execute(source));
         }
 
         [Theory]

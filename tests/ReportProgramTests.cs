@@ -27,6 +27,10 @@ namespace Landeria.Tests
         [Fact]
         public void MenuBarIsBuiltFromTheProductsMenuRows()
         {
+            // A third-level row goes under its parent, wherever that parent stands.
+            Landeria.Framework.DAL.Admin.Menu menus = new Landeria.Framework.DAL.Admin.Menu();
+            int centerID = new FrameworkModel.Menu(menus.getFirst("", "fProductID = 1 And fName = '数据中心'", "")).id;
+            Assert.True(menus.insert(new FrameworkModel.Menu { name = "连接", url = "DataCenterManager", productID = 1, parentID = centerID, level = 3, target = "UserControl", order = 1, isShow = true, rightCode = "", description = "", memo = "" }));
             using (MainForm form = new MainForm())
             {
                 form.initMenu();
@@ -36,7 +40,10 @@ namespace Landeria.Tests
                 Assert.Equal(new[] { "数据中心", "查询集", "目录", "报表模板" },
                     manage.DropDownItems.OfType<ToolStripMenuItem>().Select(item => item.Text).ToArray());
                 Assert.Equal("DataCenterManager", ((MainForm.LanderiaMenuItem)manage.DropDownItems[0])._userData.url);
+                Assert.Equal("连接", ((ToolStripMenuItem)manage.DropDownItems[0]).DropDownItems[0].Text);
+                Assert.DoesNotContain(bar.OfType<ToolStripMenuItem>(), item => item.Text == "连接");
             }
+            Assert.True(menus.delete(new FrameworkModel.Menu(menus.getFirst("", "fName = '连接'", "")).id.ToString()));
         }
 
         [Fact]

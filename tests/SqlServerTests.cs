@@ -102,6 +102,13 @@ namespace Landeria.Tests
             Assert.True(read.isShow);
             Assert.False(read.hasChild);
             Assert.True(dal.delete(read.id.ToString()));
+
+            Admin.RightCode codes = new Admin.RightCode();
+            Assert.True(codes.insert(new FrameworkModel.RightCode { code = "TEST_CODE", name = "测试", productID = 7, rightCat = "Test", order = 3, description = "" }), "" + codes.getLastException());
+            FrameworkModel.RightCode code = new FrameworkModel.RightCode(codes.getFirst("", "fRightCode = 'TEST_CODE'", ""));
+            Assert.Equal(7, code.productID);
+            Assert.Equal("Test", code.rightCat);
+            Assert.True(codes.delete(code.id.ToString()));
         }
 
         [Fact]
@@ -142,6 +149,20 @@ namespace Landeria.Tests
             data.setServerInfo("SQLServer", cs);
             DataSet ds = data.getDS("select fTarget, count(*) n from (select * from tMenu where fProductID = 1) dataset where 1=1 group by fTarget order by fTarget");
             Assert.Equal(new object[] { "UserControl", 5 }, ds.Tables[0].Select("fTarget = 'UserControl'")[0].ItemArray);
+
+            // A data center that does not answer is logged without its password.
+            log4net.Appender.MemoryAppender log = new log4net.Appender.MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(log);
+            try
+            {
+                Assert.False(new Report.ReportServer().testConnect("SQLServer", "Data Source=127.0.0.1,1;User ID=sa;Password=secret9;Connect Timeout=2"));
+                Assert.Contains(log.GetEvents(), e => e.RenderedMessage.Contains("Password=***"));
+                Assert.DoesNotContain(log.GetEvents(), e => e.RenderedMessage.Contains("secret9"));
+            }
+            finally
+            {
+                ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender(log);
+            }
         }
 
         class CatalogDAO : Landeria.CommonLib.Architecture.DALObject

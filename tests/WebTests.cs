@@ -201,6 +201,11 @@ namespace Landeria.Tests
         [Fact]
         public void GridViewPagesAfterAPostBack()
         {
+            using (System.Data.SqlClient.SqlConnection db = new System.Data.SqlClient.SqlConnection(site.ConnectString))
+            {
+                db.Open();
+                new System.Data.SqlClient.SqlCommand("INSERT INTO tUser (fLoginName, fNickName, fPassword) VALUES (N'third', N'third', N'x')", db).ExecuteNonQuery();
+            }
             Browser admin = SignedIn("admin", "admin123");
             admin.Get("/Tree.aspx");
             Assert.Contains("<td>admin</td>", admin.Page);
@@ -208,6 +213,17 @@ namespace Landeria.Tests
             Assert.Equal(HttpStatusCode.OK, admin.Status);
             Assert.Contains("<td>guest</td>", admin.Page);
             Assert.DoesNotContain("<td>admin</td>", admin.Page);
+
+            // Next and Prev move one page from the current one.
+            admin.Post("/Tree.aspx", "__EVENTTARGET", "ctl00$Main$users", "__EVENTARGUMENT", "Page$Next");
+            Assert.Contains("<td>third</td>", admin.Page);
+            admin.Post("/Tree.aspx", "__EVENTTARGET", "ctl00$Main$users", "__EVENTARGUMENT", "Page$Prev");
+            Assert.Contains("<td>guest</td>", admin.Page);
+
+            // A postback that does not bind again keeps the page and the stored total.
+            admin.Post("/Tree.aspx", "btnShow", "显示选中");
+            Assert.Contains("<td>guest</td>", admin.Page);
+            Assert.Contains("共3条记录", admin.Page);
         }
 
         [Fact]
@@ -219,12 +235,36 @@ namespace Landeria.Tests
             Assert.Single(rights);
         }
 
+        class PlainPage : Landeria.CommonLib.Web.Common.BasePage { }
+
+        [Fact]
+        public void PageScriptsEncodeTheirValuesAndRedirectsStayOnTheSite()
+        {
+            PlainPage page = new PlainPage();
+            StringWriter output = new StringWriter();
+            try
+            {
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/a.aspx", ""), new HttpResponse(output));
+                Landeria.CommonLib.Web.Client.Script.callOpenerFunction("done", "O'Neil</script>");
+                HttpContext.Current.Response.Flush();
+                Assert.Contains("window.opener.done('O\\u0027Neil\\u003c/script\\u003e');", output.ToString());
+
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/a.aspx", "next=//other.example/x"), new HttpResponse(output));
+                page.jumpURLByQueryString("next");
+                Assert.Null(HttpContext.Current.Response.RedirectLocation);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
         // The grid, bound outside a page: 16 rows, 10 a page.
         class Grid : LanderiaDataGrid
         {
             public int Binds;
 
-            public Grid(PagerShowMode mode)
+            public Grid(PagerShowMode mode, bool showPageSize = true)
             {
                 DataTable t = new DataTable();
                 t.Columns.Add("fID", typeof(int));
@@ -232,6 +272,7 @@ namespace Landeria.Tests
                 AllowPaging = true;
                 PageSize = 10;
                 MultiPageShowMode = mode;
+                ShowPageSize = showPageSize;
                 OnInit(EventArgs.Empty);
                 AutoDataBind = () => { Binds++; DataSource = t; DataBind(); };
                 AutoDataBind();
@@ -283,6 +324,36 @@ namespace Landeria.Tests
             box.Text = "0";
             Grid.Raise(grid.Pager<Button>(), "OnClick");
             Assert.Equal(0, grid.CurrentPageIndex);
+        }
+
+        [Fact]
+        public void GridJumpBoxIgnoresTextThatIsNoNumber()
+        {
+            Grid grid = new Grid(LanderiaDataGrid.PagerShowMode.JumpMode);
+            grid.Command("NextPAGE");
+            grid.Pager<TextBox>().Text = "-";
+            Grid.Raise(grid.Pager<Button>(), "OnClick");
+            Assert.Equal(1, grid.CurrentPageIndex);
+        }
+
+        [Fact]
+        public void GridShowsThePageSizeListOnlyWhenAsked()
+        {
+            Assert.Contains(All(new Grid(LanderiaDataGrid.PagerShowMode.JumpMode)).OfType<DropDownList>(), d => d.ID == null);
+            Assert.DoesNotContain(All(new Grid(LanderiaDataGrid.PagerShowMode.JumpMode, false)).OfType<DropDownList>(), d => d.ID == null);
+        }
+
+        [Fact]
+        public void SortableGridBindsANewSourceInTheSameRequest()
+        {
+            Grid grid = new Grid(LanderiaDataGrid.PagerShowMode.DropListMode) { AllowSorting = true };
+            grid.AutoDataBind();
+            DataTable three = new DataTable();
+            three.Columns.Add("fID", typeof(int));
+            three.Rows.Add(1); three.Rows.Add(2); three.Rows.Add(3);
+            grid.DataSource = three;
+            grid.DataBind();
+            Assert.Equal(3, grid.Items.Count);
         }
 
         [Fact]

@@ -553,10 +553,15 @@ namespace Landeria.ExcelReport
             {
                 Menu menu = _userData;
                 if (menu == null) return null;
-                // This only matches the item itself. Nested DropDownItems are not searched.
+                // The item itself, then its DropDownItems at any depth.
                 if (menu.id == id)
                 {
                     return this;
+                }
+                foreach (ToolStripItem child in DropDownItems)
+                {
+                    LanderiaMenuItem founditem = (child as LanderiaMenuItem)?.findItem(id);
+                    if (founditem != null) return founditem;
                 }
                 return null;
             }

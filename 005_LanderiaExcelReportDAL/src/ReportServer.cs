@@ -58,7 +58,8 @@ namespace Landeria.ExcelReport.DAL
 
             if (!this.DBControll.DBConnect.testConnect())
             {
-                Log.OutputError(string.Format("无法连接数据库，连接字串{0}。：", sConnectString));
+                // The password is masked so the log holds no credentials.
+                Log.OutputError(string.Format("无法连接数据库，连接字串{0}。：", System.Text.RegularExpressions.Regex.Replace(sConnectString, @"(Password|Pwd)\s*=[^;]*", "$1=***", System.Text.RegularExpressions.RegexOptions.IgnoreCase)));
                 return false;
             }
 

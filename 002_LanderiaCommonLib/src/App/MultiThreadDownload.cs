@@ -151,13 +151,12 @@ namespace Landeria.CommonLib.App
 
             try
             {
-                WebClient myWebClient = new WebClient();
+                using (WebClient myWebClient = new WebClient())
+                {
+                    myWebClient.Proxy = null; //禁止系统加载代理             
 
-                myWebClient.Proxy = null; //禁止系统加载代理             
-
-                data = myWebClient.DownloadData(strUrl);
-
-                myWebClient.Dispose();
+                    data = myWebClient.DownloadData(strUrl);
+                }
 
                 return true;
             }

@@ -412,9 +412,9 @@ namespace Landeria.CommonLib.Architecture
         public DataTable GetDT ()
         {
             string sql = getQuerySQL();
+            SqlConnection conn = new SqlConnection(connectionString);
             try
             {
-                SqlConnection conn = new SqlConnection(connectionString);
                 conn.Open();
                 DataTable table = new DataTable();
                 SqlCommand cmd = new SqlCommand(sql, conn);
@@ -426,6 +426,7 @@ namespace Landeria.CommonLib.Architecture
             }
             catch (Exception ex)
             {
+                conn.Close();
                 Log.OutputException(ex);
                 Log.OutputInfo(sql);
                 throw ex;
@@ -445,8 +446,17 @@ namespace Landeria.CommonLib.Architecture
         /// </summary>
         public bool HasRecord()
         {
+            // The select list is put back afterwards, so later queries keep their columns.
+            string select = _select;
             _select = " Top 1 * ";
-            return GetDR() != null;
+            try
+            {
+                return GetDR() != null;
+            }
+            finally
+            {
+                _select = select;
+            }
         }
 
         /// <summary>
@@ -716,10 +726,16 @@ namespace Landeria.CommonLib.Architecture
         {
             SqlBulkCopy bulkCopy = new SqlBulkCopy(connectionString);
             bulkCopy.DestinationTableName = _from;
-            if (dt != null && dt.Rows.Count > 0) {
-                bulkCopy.WriteToServer(dt);
+            try
+            {
+                if (dt != null && dt.Rows.Count > 0) {
+                    bulkCopy.WriteToServer(dt);
+                }
             }
-            bulkCopy.Close();
+            finally
+            {
+                bulkCopy.Close();
+            }
             return true;
         }
 
@@ -729,10 +745,19 @@ namespace Landeria.CommonLib.Architecture
         /// </summary>
         public DataTable getEmptyDT()
         {
+            // The select list is put back afterwards, so later queries keep their columns.
+            string select = _select;
             setSelect("Top 1 *");
-            DataTable dt = GetDT();
-            dt.Rows.Clear();
-            return dt;
+            try
+            {
+                DataTable dt = GetDT();
+                dt.Rows.Clear();
+                return dt;
+            }
+            finally
+            {
+                _select = select;
+            }
         }
 
         /// <summary>

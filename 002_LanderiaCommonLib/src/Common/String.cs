@@ -44,8 +44,9 @@ namespace Landeria.CommonLib.Common
         /// </summary>
         public static bool IsNumeric(string value)
         {
-            // Every part is optional, so "", "+", "." and "-." all match; a null value throws.
-            return Regex.IsMatch(value, @"^[+-]?\d*[.]?\d*$");
+            // At least one digit, before or after the point: "", "+", "." and "-." do not match; a
+            // null value throws.
+            return Regex.IsMatch(value, @"^[+-]?(\d+[.]?\d*|[.]\d+)$");
         }
 
         /// <summary>
@@ -108,9 +109,9 @@ namespace Landeria.CommonLib.Common
             int i, j;
             for (i = 0; i <= s.GetUpperBound(0); i++)
             {
-                // IndexOf is case-sensitive and matches substrings, so "Sandra" is blanked because
-                // it contains "and", while "SELECT" is let through.
-                j = strBuffer.IndexOf(s[i]);
+                // Keywords match as whole words in any case, so "SELECT" is blanked while "Sandra"
+                // is let through; the symbols match anywhere.
+                j = char.IsLetter(s[i][0]) ? (Regex.IsMatch(strBuffer, @"\b" + s[i] + @"\b", RegexOptions.IgnoreCase) ? 0 : -1) : strBuffer.IndexOf(s[i]);
                 if (j >= 0)
                 {
                     strBuffer = "";

@@ -23,11 +23,17 @@ namespace Landeria.CommonLib.Database
                 this.LastSQL = strSQL;
                 OleDbCommand cmd = new OleDbCommand(strSQL, conn);
 
-                conn.Open();
-                OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
-                adp.Fill(ds);
+                try
+                {
+                    conn.Open();
+                    OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
+                    adp.Fill(ds);
+                }
+                finally
+                {
+                    conn.Close();
+                }
             }
-            conn.Close();
             return ds;
         }
 
@@ -52,12 +58,19 @@ namespace Landeria.CommonLib.Database
                 this.LastSQL = strSQL;
                 OleDbCommand cmd = new OleDbCommand(strSQL, conn);
 
-                conn.Open();
-                OleDbDataReader dr = cmd.ExecuteReader();
-                ds.Load(dr, LoadOption.OverwriteChanges, new string[] { strTableName });
-                conn.Close();
+                try
+                {
+                    conn.Open();
+                    OleDbDataReader dr = cmd.ExecuteReader();
+                    ds.Load(dr, LoadOption.OverwriteChanges, new string[] { strTableName });
+                }
+                finally
+                {
+                    conn.Close();
+                }
             }
-            return ds.Tables[0].Rows[0];
+            // No matching record gives null.
+            return ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0] : null;
         }
 
         /// <summary>
@@ -76,11 +89,16 @@ namespace Landeria.CommonLib.Database
                 this.LastSQL = strSQL;
                 OleDbCommand cmd = new OleDbCommand(strSQL, conn);
 
-                conn.Open();
-                OleDbDataReader dr = cmd.ExecuteReader();
-                bool bResult = dr.HasRows;
-                conn.Close();
-                return bResult;
+                try
+                {
+                    conn.Open();
+                    OleDbDataReader dr = cmd.ExecuteReader();
+                    return dr.HasRows;
+                }
+                finally
+                {
+                    conn.Close();
+                }
             }
             return false;
         }
@@ -93,9 +111,15 @@ namespace Landeria.CommonLib.Database
                 this.LastSQL = strSQL;
                 OleDbCommand cmd = new OleDbCommand(strSQL, conn);
 
-                conn.Open();
-                cmd.ExecuteNonQuery();
-                conn.Close();
+                try
+                {
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    conn.Close();
+                }
                 return true;
             }
             return false;
@@ -131,7 +155,8 @@ namespace Landeria.CommonLib.Database
                     }
                 default:
                     {
-                        throw new Exception();
+                        // Decimal, double and boolean values are formatted as DBConn does.
+                        return base.sqlValue(value);
                     }
             }
             return sqlValue;

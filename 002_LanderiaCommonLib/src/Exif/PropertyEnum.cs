@@ -137,7 +137,7 @@ namespace Landeria.CommonLib.Exif {
 	public enum ColorSpace
 		:ushort {
 		sRGB = 1,
-		Uncalibrated = 0x0FFF,
+		Uncalibrated = 0xFFFF,
 	};
 
 	// Exif GPS Altitude Reference

@@ -77,7 +77,7 @@ namespace Landeria.CommonLib.Util
             // Rounds to 2 places; zero, or any amount that rounds to 0.00 such as 0.004, shows as
             // blank.
             String str2Return = ToString<decimal>(decimalValue, "2");
-            return str2Return == "0.00" ? "" : str2Return;
+            return Math.Round(decimalValue, 2) == 0 ? "" : str2Return;
         }        
 
         public static string DateTimeToString(object value, String param)

@@ -76,8 +76,8 @@ namespace Landeria.CommonLib.Util
             // Runs after the named decodes, so numeric entities not handled above are dropped
             // instead of decoded.
             content = System.Text.RegularExpressions.Regex.Replace(content, "&#(\\d+);", "", RegexOptions.IgnoreCase);
-            // Matches "&mdash" without a semicolon, so a trailing ";" stays in the text.
-            content = content.Replace("&mdash", "\u2014");
+            // Matches "&mdash" with or without its semicolon.
+            content = System.Text.RegularExpressions.Regex.Replace(content, "&mdash;?", "\u2014");
             // Any angle brackets left over, including those just decoded from &lt; and &gt;, are
             // removed here.
             content = content.Replace("<", "");

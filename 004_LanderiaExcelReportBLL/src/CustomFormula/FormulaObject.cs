@@ -123,11 +123,11 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
                     iCol += 1;
                 }
                 #endregion 写入数据
-                //填充公式
+                //填充公式：从下推后的模板行复制
                 int iWidth = workSheet.UsedRange.Cells.Columns.Count;
                 for (int iIndex = iCol; iIndex <= iWidth; iIndex++)
                 {
-                    Range rCurCell = workSheet.UsedRange.Cells[iRow - 1, iIndex] as Range;
+                    Range rCurCell = workSheet.UsedRange.Cells[iRow + 1, iIndex] as Range;
                     Range r2 = workSheet.UsedRange.Cells[iRow, iIndex] as Range;
                     Boolean bHave = (bool)rCurCell.HasFormula;
                     if (bHave)

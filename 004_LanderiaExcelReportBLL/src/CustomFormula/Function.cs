@@ -19,6 +19,8 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
         {
             ReportDataSet dataSetBLL = new ReportDataSet();
             Landeria.ExcelReport.Model.ReportDataSet dataSetModel = dataSetBLL.getByNumber(strDataSetName);
+            if (!dataSetModel.isValid)
+                throw new Exception(String.Format("未找到指定的数据集：{0}。", strDataSetName));
             string sql = dataSetModel.sql;
 
             ReportServer server = new ReportServer();

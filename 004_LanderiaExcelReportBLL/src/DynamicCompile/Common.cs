@@ -27,7 +27,8 @@ namespace Landeria.ExcelReport.BLL.DynamicCompile
             CompilerParameters cp = new CompilerParameters();
             cp.ReferencedAssemblies.Add("System.dll");
             cp.ReferencedAssemblies.Add("System.Windows.Forms.dll");
-            cp.ReferencedAssemblies.Add("RemoteAccess.dll");
+            // The compiled class implements this assembly's IRemoteInterface.
+            cp.ReferencedAssemblies.Add(typeof(IRemoteInterface).Assembly.Location);
             cp.GenerateInMemory = false;
             cp.OutputAssembly = "DynamicalCode.dll";
 
@@ -46,8 +47,8 @@ namespace Landeria.ExcelReport.BLL.DynamicCompile
 
             RemoteLoaderFactory factory =
                 (RemoteLoaderFactory)domain.CreateInstance(
-                "RemoteAccess",
-                "RemoteAccess.RemoteLoaderFactory").Unwrap();
+                typeof(RemoteLoaderFactory).Assembly.FullName,
+                typeof(RemoteLoaderFactory).FullName).Unwrap();
                 
             const string methodname = "GetTime";
             object instance = factory.Create(

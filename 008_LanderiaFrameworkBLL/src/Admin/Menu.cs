@@ -77,8 +77,9 @@ namespace Landeria.Framework.BLL.Admin
 
             while (true)
             {
+                // The product code is read as a number, so no text reaches the SQL.
                 String myWhere = String.Format("fProductID={0} And fParentID={1}"
-                    , strProductCode, rootID);
+                    , Int32.Parse(strProductCode), rootID);
 
                 Model.Menu menu = getFirst<Model.Menu>("", myWhere, "fOrder");
 
@@ -111,8 +112,9 @@ namespace Landeria.Framework.BLL.Admin
 
             while (true)
             {
+                // The product ID is read as a number, so no text reaches the SQL.
                 String myWhere = String.Format("fProductID={0} And fParentID={1}"
-                    , productID, intRootID);
+                    , Int32.Parse(productID), intRootID);
 
                 Model.Menu menu = getFirst<Model.Menu>("", myWhere, "fOrder");
 

@@ -189,6 +189,8 @@ namespace Obremex.Download.Drill
             {
                 this.mMTDownload.Clear();
                 this.mHTSpider.Clear();
+                // IsOver measures the new run's growth from its own empty table.
+                this.LastTotalCount = 0;
             }
             #endregion
 

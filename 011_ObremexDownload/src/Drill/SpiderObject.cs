@@ -262,7 +262,8 @@ namespace Obremex.Download.Drill
                     
                     string strExtName = Path.getExtName(rsi.filepath);
                     string filename = Path.getFileName(rsi.filepath);
-                    string foldername = rsi.filepath.Substring(0, rsi.filepath.LastIndexOf(filename));
+                    // The folder is what precedes the name and extension, whatever they contain.
+                    string foldername = rsi.filepath.Substring(0, rsi.filepath.Length - filename.Length - strExtName.Length);
                     // First try the resource index. Example: "a\b.jpg" with index 3 becomes
                     // "a\b(3).jpg"; if that is taken, "a\b(1).jpg", "a\b(2).jpg" and so on.
                     rsi.filepath = String.Format("{0}{1}({2}){3}", foldername, filename, rsi.resourceIndex, strExtName);

@@ -142,16 +142,31 @@ namespace Obremex.Download.Gather
             {
                 try
                 {
-                    int mResult = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
+                    int mResult = 0;
+                    // A save that throws (a network error, say) counts as a failed save below.
+                    try
+                    {
+                        mResult = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
+                    }
+                    catch (Exception e)
+                    {
+                        Landeria.CommonLib.App.Log.OutputException(e);
+                    }
                     if (mResult == 1 || mResult == 2)
                     {
-                        Instance.FinishedCount += 1;
+                        lock (mWorkingCountLock)
+                        {
+                            Instance.FinishedCount += 1;
+                        }
                     }
                     else
                     {
                         if (p.failedCount > 3)
                         {
-                            Instance.FailedCount += 1;
+                            lock (mWorkingCountLock)
+                            {
+                                Instance.FailedCount += 1;
+                            }
                         }
                         else
                         {                            
@@ -185,6 +200,7 @@ namespace Obremex.Download.Gather
             FinishedCount = 0;
             FailedCount = 0;
             WorkingCount = 0;
+            LastFinishedCount = 0;
             if (this.GetThreadCount() == 0)
             {
                 this.AddThread(new ExecuteCallbackFunction(ExecuteImportFunction), this, threadCount);

@@ -72,13 +72,13 @@ namespace Obremex.Download.Gather
             switch (saveType)
             {
                 case "ResourceFileURL":
-                    filename = saveInfo.resourceURL.Replace("http://", "");
+                    filename = saveInfo.resourceURL.Replace("http://", "").Replace("https://", "");
                     filename = filename.Replace(@"/", "-");
                     filename = filename.Replace(@"?", "-");
                     filename = filename.Replace(@"=", "-");
                     break;
                 case "ResourceFileFolder":
-                    filename = saveInfo.resourceURL.Replace("http://", "");
+                    filename = saveInfo.resourceURL.Replace("http://", "").Replace("https://", "");
                     filename = filename.Replace(@"/", @"\");
                     filename = filename.Replace(@"?", "-");
                     filename = filename.Replace(@"=", "-");
@@ -118,13 +118,13 @@ namespace Obremex.Download.Gather
             switch (saveType)
             {
                 case "ResourceFileURL":
-                    filename = resourceURL.Replace("http://", "");
+                    filename = resourceURL.Replace("http://", "").Replace("https://", "");
                     filename = filename.Replace(@"/", "-");
                     filename = filename.Replace(@"?", "-");
                     filename = filename.Replace(@"=", "-");
                     break;
                 case "ResourceFileFolder":
-                    filename = resourceURL.Replace("http://", "");
+                    filename = resourceURL.Replace("http://", "").Replace("https://", "");
                     filename = filename.Replace(@"/", @"\");
                     filename = filename.Replace(@"?", "-");
                     filename = filename.Replace(@"=", "-");

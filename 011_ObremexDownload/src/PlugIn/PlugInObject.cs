@@ -39,7 +39,7 @@ namespace Obremex.Download.PlugIn
         public JsonMode()
         {
         }
-        public virtual List<string> getStartURL(string args = "")
+        public override List<string> getStartURL(string args = "")
         {
             List<string> list = new List<string>();
             list.Add(args);

@@ -167,8 +167,8 @@ namespace Obremex.Download.PlugIn
         }
         
         /// <summary>
-        /// Every match is turned into a save entry, including invalid and duplicate links; relative
-        /// links are completed into resourceURL. The de-duplicated set in links is never returned.
+        /// Each valid link is completed (a root-relative or "./", "../" one against the page URL)
+        /// and turned into a save entry once; invalid and repeated links are left out.
         /// </summary>
         protected List<ResourceSaveInfo> getResourceLink(SpiderObject spider, string urlRegex) {
             List<ResourceSaveInfo> resourceLinks = new List<ResourceSaveInfo>();
@@ -193,12 +193,6 @@ namespace Obremex.Download.PlugIn
                 saveInfo.resourceIndex = index++;
                 saveInfo.resourceURL = value;
 
-                // The save path is computed from the raw match before any of the URL completion
-                // below.
-                saveInfo = getResourceSaveInfo(spider, saveInfo);
-             
-                resourceLinks.Add(saveInfo);
-                
 
                 bool validUrl = false;
                 // 检验URL的有效性
@@ -242,6 +236,9 @@ namespace Obremex.Download.PlugIn
                 if (!links.ContainsKey(value)) {
                     if (validUrl) {
                         links.Add(value, value);
+                        // The save path is computed from the completed URL.
+                        saveInfo = getResourceSaveInfo(spider, saveInfo);
+                        resourceLinks.Add(saveInfo);
                     }
                     
                 }
@@ -514,9 +511,9 @@ namespace Obremex.Download.PlugIn
 
             string ExName=Landeria.CommonLib.IO.Path.getExtName( saveInfo.filepath);
             string fileName=Landeria.CommonLib.IO.Path.getFileName( saveInfo.filepath);
-            // Uses the last occurrence of the file name so an identical earlier folder name does
-            // not cut the prefix short.
-            string preFolder=saveInfo.filepath.Substring(0,saveInfo.filepath.LastIndexOf(fileName));
+            // The folder is what precedes the name and extension, so a folder or extension that
+            // holds the name does not cut the prefix short.
+            string preFolder=saveInfo.filepath.Substring(0,saveInfo.filepath.Length-fileName.Length-ExName.Length);
             
             // With FromResourcePage the file is renamed to the page's number, keeping the folder
             // and extension; the rule shares a page number, so several resources on one page map

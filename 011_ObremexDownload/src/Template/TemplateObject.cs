@@ -256,10 +256,11 @@ namespace Obremex.Download.Template
         #region 加载&存储
         public bool loadFromXml(string filename)
         {
+            XmlTextReader xtr = null;
             try
             {
 
-                XmlTextReader xtr = new XmlTextReader(filename);
+                xtr = new XmlTextReader(filename);
 
                 while (xtr.Read())
                 {
@@ -284,15 +285,16 @@ namespace Obremex.Download.Template
                         }
                     }
                 }
-                // The reader is closed only on success; on an exception it stays open until it is
-                // collected.
-                xtr.Close();
-
                 return true;
             }
             catch (Exception ex)
             {
                 Log.OutputException(ex);
+            }
+            finally
+            {
+                // Closed on success and on an exception alike.
+                if (xtr != null) xtr.Close();
             }
 
             return false;
@@ -310,10 +312,9 @@ namespace Obremex.Download.Template
         public bool save(bool isForce = false)
         {
             string filename = getTempalteFilename(this.MaterialNumber);
+            XmlTextWriter xtr = null;
             try
             {
-                XmlTextWriter xtr = null;
-
                 xtr = new XmlTextWriter(filename, Encoding.UTF8);
                 xtr.Formatting = Formatting.Indented;
 
@@ -346,14 +347,16 @@ namespace Obremex.Download.Template
                 xtr.WriteEndElement();
 
 
-                xtr.Close();
-
-
                 return true;
             }
             catch (Exception ex)
             {
                 Log.OutputException(ex);
+            }
+            finally
+            {
+                // Closed on success and on an exception alike, so the file is not left locked.
+                if (xtr != null) xtr.Close();
             }
 
             return false;

@@ -84,15 +84,26 @@ namespace Landeria.CommonLib.IO.Template
             }
         }
 
+        /// <summary>
+        /// Writes each replace word as an Item with Key and Value, the form loadTemplate reads.
+        /// </summary>
         public bool save()
         {
+            XmlTextWriter writer = null;
             try
             {
-                XmlTextWriter writer = new XmlTextWriter(_filename, Encoding.UTF8);
+                writer = new XmlTextWriter(_filename, Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
 
+                writer.WriteStartElement("Template");
+                foreach (DictionaryEntry de in _hashWord)
+                {
+                    writer.WriteStartElement("Item");
+                    writer.WriteAttributeString("Key", de.Key.ToString());
+                    writer.WriteAttributeString("Value", de.Value.ToString());
+                    writer.WriteEndElement();
+                }
                 writer.WriteEndElement();
-                writer.Close();
 
                 return true;
             }
@@ -100,6 +111,10 @@ namespace Landeria.CommonLib.IO.Template
             {
                 Log.OutputException(ex);
                 return false;
+            }
+            finally
+            {
+                if (writer != null) writer.Close();
             }
         }
 

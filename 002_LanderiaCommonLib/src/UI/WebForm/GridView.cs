@@ -82,6 +82,11 @@ namespace Landeria.CommonLib.UI.WebForm
         bool IsDoneDataBind = false;
 
         /// <summary>
+        /// OnRowCommand has already moved to the page of this First/Prev/Next/Last command.
+        /// </summary>
+        bool IsDonePageCommand = false;
+
+        /// <summary>
         /// 绑定数据
         /// </summary>
         protected void BindData()
@@ -125,8 +130,9 @@ namespace Landeria.CommonLib.UI.WebForm
                 // back to the rows created for the current page only.
                 RecordsCount = this.DataSource is ICollection ? (this.DataSource as ICollection).Count : Rows.Count;
             }
-            else
+            else if (this.ViewState["RecordsCount"] == null)
             {
+                // Rows rebuilt from view state keep the total stored when the data was bound.
                 RecordsCount = Rows.Count;
             }
         }
@@ -143,6 +149,13 @@ namespace Landeria.CommonLib.UI.WebForm
         {
             if (string.IsNullOrEmpty(this.DataSourceID))
             {
+                // The base grid pages again after OnRowCommand handled the same command.
+                if (IsDonePageCommand)
+                {
+                    IsDonePageCommand = false;
+                    e.Cancel = true;
+                    return;
+                }
                 this.PageIndex = e.NewPageIndex;
                 BindData();
             }
@@ -316,11 +329,11 @@ namespace Landeria.CommonLib.UI.WebForm
             if (e.CommandName == "Page")
             {
                 // The current page is read from the "txtBoxCurPageIndex" box in the bottom pager
-                // row, not from PageIndex. It is 0 when the box is absent or empty.
+                // row, and is PageIndex when the box is absent or empty.
                 int curIndex = GetCurPageIndex();
 
-                // Page commands are fully handled here and never reach the base class. An
-                // unrecognised argument such as "Reset" does nothing in this switch.
+                // An unrecognised argument such as a page number does nothing in this switch and
+                // is paged by the base class.
                 switch (e.CommandArgument.ToString())
                 {
                     case "First":
@@ -336,9 +349,12 @@ namespace Landeria.CommonLib.UI.WebForm
                     case "Last":
                         GoToPage(this.PageCount - 1);
                         break;
+                    default:
+                        return;
                 }
-                // Returning here keeps the base GridView from running its own paging for the same
-                // command.
+                // The base GridView still runs its own paging for the same command afterwards;
+                // OnPageIndexChanging cancels it.
+                IsDonePageCommand = string.IsNullOrEmpty(this.DataSourceID);
                 return;
             }
 
@@ -652,7 +668,7 @@ namespace Landeria.CommonLib.UI.WebForm
 
         private int GetCurPageIndex()
         {
-            int curIndex = 0;
+            int curIndex = this.PageIndex;
 
             TextBox box = ((TextBox)this.BottomPagerRow.FindControl("txtBoxCurPageIndex"));
             if (box != null && !string.IsNullOrEmpty(box.Text))

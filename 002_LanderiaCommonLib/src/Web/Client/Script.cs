@@ -27,21 +27,21 @@ namespace Landeria.CommonLib.Web.Client
         /// </summary>
         public static void callOpenerFunction(string functionName, string param)
         {
-            string script = string.Format("window.opener.{0}('{1}');", functionName, param);
+            string script = string.Format("window.opener.{0}('{1}');", functionName, HttpUtility.JavaScriptStringEncode(param));
             //使用Response，输出js脚本
             HttpContext.Current.Response.Write("<script language=javascript>" + script + "</script>");
         }
 
         public static void callOpenerFunction(string functionName, string param1, string param2)
         {
-            string script = string.Format("window.opener.{0}('{1}', '{2}');", functionName, param1, param2);
+            string script = string.Format("window.opener.{0}('{1}', '{2}');", functionName, HttpUtility.JavaScriptStringEncode(param1), HttpUtility.JavaScriptStringEncode(param2));
             //使用Response，输出js脚本
             HttpContext.Current.Response.Write("<script language=javascript>" + script + "</script>");
         }
 
         public static void callOpenerFunction(string functionName, string param1, string param2, string param3)
         {
-            string script = string.Format("window.opener.{0}('{1}', '{2}', '{3}');", functionName, param1, param2, param3);
+            string script = string.Format("window.opener.{0}('{1}', '{2}', '{3}');", functionName, HttpUtility.JavaScriptStringEncode(param1), HttpUtility.JavaScriptStringEncode(param2), HttpUtility.JavaScriptStringEncode(param3));
             //使用Response，输出js脚本
             HttpContext.Current.Response.Write("<script language=javascript>" + script + "</script>");
         }

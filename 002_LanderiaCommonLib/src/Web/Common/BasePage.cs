@@ -95,8 +95,8 @@ namespace Landeria.CommonLib.Web.Common
             string text = Landeria.CommonLib.Common.String.Instance.InputCheckForSQL(strValue);
             if (text == "")
             {
-                showMessage("参数非法！");
-                HttpContext.Current.Response.End();
+                // Written before the response ends, so the page shows the message.
+                showMessageAndEnd("参数非法！");
             }
             return text;
         }
@@ -112,7 +112,8 @@ namespace Landeria.CommonLib.Web.Common
         public void jumpURLByQueryString(string strQueryString)
         {
             string text = getQueryString(strQueryString);
-            if (text.Length == 0)
+            // Only an address on this site is followed: a relative one, not "//host" or "/\host".
+            if (text.Length == 0 || !Uri.IsWellFormedUriString(text, UriKind.Relative) || text.StartsWith("//") || text.StartsWith("/\\"))
             {
                 return;
             }

@@ -495,8 +495,8 @@ namespace Landeria.CommonLib.Web.Controls
                 if (TypeCompare(this.DataSource.GetType(), "System.Data.DataSet"))
                 {
                     // Because DataBind has already replaced DataSet and DataTable sources with a
-                    // DataView, only the DataView branch below can match. The view is reused while
-                    // dv still has rows, so a new DataSource is ignored until dv is empty.
+                    // DataView, only the DataView branch below can match; it takes the view of
+                    // the current DataSource.
                     if (dv.Count == 0)
                     {
                         dv = ((System.Data.DataSet)this.DataSource).Tables[0].DefaultView;
@@ -523,10 +523,7 @@ namespace Landeria.CommonLib.Web.Controls
                 }
                 else if (TypeCompare(this.DataSource.GetType(), "System.Data.DataView"))
                 {
-                    if (dv.Count == 0)
-                    {
-                        dv = (DataView)this.DataSource;
-                    }
+                    dv = (DataView)this.DataSource;
                     if (this.ViewState["SORTEXPRESSION"] != null)
                     {
                         dv.Sort = this.ViewState["SORTEXPRESSION"].ToString();
@@ -540,6 +537,7 @@ namespace Landeria.CommonLib.Web.Controls
 
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             // OnInit fills in the default table and hover classes only when none are set in
             // markup.
             this.CssClass = (this.CssClass.Trim() == string.Empty) ? css_table : this.CssClass.Trim();
@@ -683,12 +681,13 @@ namespace Landeria.CommonLib.Web.Controls
             else if (e.Item.ItemType == ListItemType.Pager)
             {
                 // The default pager contents are cleared and rebuilt on every item creation. Every
-                // mode gets the page-size list first, then the record count; after that,
-                // DropListMode adds the links and then the page list, and every other mode adds
-                // the jump box and then the links.
+                // mode gets the page-size list first (when ShowPageSize), then the record count;
+                // after that, DropListMode adds the links and then the page list, and every other
+                // mode adds the jump box and then the links.
                 TableCell pagerCell = e.Item.Cells[0];
                 e.Item.Cells[0].Controls.Clear();
-                this.BuildPageSizeSelector(pagerCell);
+                if (ShowPageSize)
+                    this.BuildPageSizeSelector(pagerCell);
                 if (MultiPageShowMode == PagerShowMode.DropListMode)
                 {
                     BuildTotalRecorderCount(pagerCell);
@@ -717,10 +716,9 @@ namespace Landeria.CommonLib.Web.Controls
 
         protected override void CreateChildControls()
         {
-            // Wipes the child controls and their view state, then rebuilds them through the base
-            // class and reapplies styling via PrepareControlHierarchy.
+            // Wipes the child controls, then rebuilds them through the base class, which gives the
+            // rebuilt items their view state, and reapplies styling via PrepareControlHierarchy.
             this.Controls.Clear();
-            this.ClearChildViewState();
 
             base.CreateChildControls();
 
@@ -769,10 +767,10 @@ namespace Landeria.CommonLib.Web.Controls
             }
             catch (Exception)
             {
-                // On text that is not a number, the box is set to "0" and the exception is
-                // rethrown, so the page sees the error.
+                // On text that is not a number, the box is set to "0" and the grid stays on its
+                // page.
                 textPage.Text = "0";
-                throw;
+                return;
             }
             this.GoToPage(pageIndex);
         }

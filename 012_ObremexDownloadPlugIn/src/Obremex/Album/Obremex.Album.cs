@@ -151,9 +151,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                             JObject jPhoto = jPhotos[i] as JObject;
                             if (jPhoto == null)
                             {
-                                // A malformed entry ends the loop rather than skipping that entry,
-                                // so photos after it on this page are dropped.
-                                break;
+                                // A malformed entry is skipped; the photos after it are still read.
+                                continue;
                             }
                             JValue jUrl;
                             if (isNeedLogined)
@@ -166,22 +165,22 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                             }
                             if (jUrl == null)
                             {
-                                break;
+                                continue;
                             }
                             string url = jUrl.Value as string;
                             if (String.IsNullOrEmpty(url))
                             {
-                                break;
+                                continue;
                             }
                             JValue jName = jPhoto["name"] as JValue;
                             if (jName == null)
                             {
-                                break;
+                                continue;
                             }
                             string name = jName.Value as string;
                             if (String.IsNullOrEmpty(name))
                             {
-                                break;
+                                continue;
                             }
 
                             //文件名处理
@@ -296,9 +295,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
 
 
                 url = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_album_v2?g_tk={3}&callback=shine0_Callback&t=410750301&qunId={1}&uin={2}&start=0&num=36&getMemberRole=1&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine0&_=1389406986084";
-                // The template uses only placeholders 1 to 3. UserArgs[1] fills position 0 and
-                // does not reach the URL.
-                url = string.Format(url, this.UserArgs[1], this.UserArgs[0], QQForm.LoginedQQ, gtk);
+                // The template uses only placeholders 1 to 3; position 0 is left empty.
+                url = string.Format(url, "", this.UserArgs[0], QQForm.LoginedQQ, gtk);
                 LoginedQQ = QQForm.LoginedQQ;
                 // This flag is set only after a successful login and is never cleared on this
                 // instance. From here on, getResourceLink and DoPhotoList read the logged-in field
@@ -414,36 +412,37 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 object gtk = JSPManager.Instance.MSScriptControl.Run("getGTK", ref parm);
                 for (int i = 0; i < jPhotos.Count; i++)
                 {
+                    // An album lacking a field is skipped; the albums after it are still read.
                     JObject jPhoto = jPhotos[i] as JObject;
                     if (jPhoto == null)
                     {
-                        break;
+                        continue;
                     }
                     JValue jAlbumId = jPhoto["id"] as JValue;
                     if (jAlbumId == null)
                     {
-                        break;
+                        continue;
                     }
                     string album_id = jAlbumId.Value as string;
                     if (String.IsNullOrEmpty(album_id))
                     {
-                        break;
+                        continue;
                     }
                     JValue jAlbumName = jPhoto["title"] as JValue;
                     if (jAlbumName == null)
                     {
-                        break;
+                        continue;
                     }
                     string albumName = jAlbumName.Value as string;
                     if (String.IsNullOrEmpty(albumName))
                     {
-                        break;
+                        continue;
                     }
                     string myurl = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_photo_v2?g_tk={4}&callback=shine1_Callback&t=922480059&qunId={1}&albumId={2}&uin={3}&start={6}&num=36&getCommentCnt=0&getMemberRole=1&hostUin={3}&getalbum=0&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine1&_=1389410005719";
                     JValue jcount = jPhoto["photocnt"] as JValue;
                     if (jcount == null)
                     {
-                        break;
+                        continue;
                     }
                     // The cast needs photocnt to be a JSON integer (boxed as long). A string or
                     // float value throws here.
@@ -454,10 +453,9 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     // and photocnt 35 gives a single page at start 0.
                     for (long j = 0; j <= count / 36; j++)
                     {
-                        // The template uses only placeholders 1 to 4 and 6. The arguments at
-                        // positions 0 and 5 sit there so that start lands at index 6. UserArgs[3]
-                        // exists only if the route XML was loaded in getStartURL.
-                        string url = string.Format(myurl, this.UserArgs[2], this.UserArgs[0], album_id, LoginedQQ, gtk, this.UserArgs[3], start);
+                        // The template uses only placeholders 1 to 4 and 6. Positions 0 and 5 are
+                        // left empty so that start lands at index 6.
+                        string url = string.Format(myurl, "", this.UserArgs[0], album_id, LoginedQQ, gtk, "", start);
                         string hash = MD5.Encrypt(url);
                         SpiderObject subSpider = SpiderObject.createChild(spider, url, hash);
                         subSpider.number = albumName;
@@ -655,9 +653,9 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 // extension.
                 string filename_ext = Landeria.CommonLib.IO.Path.getExtName(item.filepath);
                 string filename_nomal = Landeria.CommonLib.IO.Path.getFileName(item.filepath);
-                // The directory is cut at the last occurrence of the bare name. A directory that
-                // ends with the same text as the file name is cut at that later point.
-                string savepath = item.filepath.Substring(0, item.filepath.LastIndexOf(filename_nomal));
+                // The directory is what precedes the bare name and extension, whatever they
+                // contain.
+                string savepath = item.filepath.Substring(0, item.filepath.Length - filename_nomal.Length - filename_ext.Length);
                 item.filepath = string.Format(@"{0}{1}\{2}({3}){4}", savepath, ToFolderName(spider.number), filename_nomal, spider.expand1, filename_ext);
             }
             return listRet;

@@ -31,14 +31,19 @@ namespace Obremex.Download.PlugIn.Obremex.Album
         }
 
         /// <summary>
-        /// Only the question box is checked; an empty answer is still posted. The dialog stays open
-        /// unless the server reply contains the success text.
+        /// The question and the answer must both be filled in. The dialog stays open unless the
+        /// server reply contains the success text.
         /// </summary>
         private void btnOK_Click(object sender, EventArgs e)
         {
             if( string.IsNullOrEmpty( cbxQuestion.Text ) )
             {
                 MessageBox.Show( "请输入问题" );
+                return;
+            }
+            if( string.IsNullOrEmpty( tbxAnswer.Text ) )
+            {
+                MessageBox.Show( "请输入答案" );
                 return;
             }
 

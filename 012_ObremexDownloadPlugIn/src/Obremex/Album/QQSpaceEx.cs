@@ -402,6 +402,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 // is pages 0, 1 and 2, with pageStart 0, 500 and 1000. For total 1000 a third page
                 // with pageStart 1000 is still requested. For total 0 one page is requested.
                 long pageStart = 0;
+                // A guarded album's question is asked once, before its first page.
+                QQQuestionForm4Album formQuestion = null;
                 for (long k = total / 500, j = 0; j <= k; j++)
                 {
                     string url = String.Format("http://{0}/fcgi-bin/cgi_list_photo?g_tk={4}&callback=shine0_Callback&t=165516842&mode=0&idcNum={5}&hostUin={1}&topicId={2}&noTopic=0&uin={3}&pageStart={6}&pageNum=500&singleurl=1&notice=0&appid=4&inCharset=gbk&outCharset=gbk&source=qzone&plat=qzone&outstyle=json&format=jsonp&json_esc=1&callbackFun=shine0&_=1387934357745",
@@ -417,11 +419,14 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     // upper-case MD5 hex string, and the question is URL-encoded.
                     if (priv == 5)
                     {
-                        QQQuestionForm4Album formQuestion = new QQQuestionForm4Album();
-                        formQuestion.Question = question;
-                        formQuestion.AlbumName = name;
-                        // The dialog is shown for each page of the album, not once per album.
-                        if (formQuestion.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                        if (formQuestion == null)
+                        {
+                            formQuestion = new QQQuestionForm4Album();
+                            formQuestion.Question = question;
+                            formQuestion.AlbumName = name;
+                            formQuestion.ShowDialog();
+                        }
+                        if (formQuestion.DialogResult == System.Windows.Forms.DialogResult.OK)
                         {
                             string strQuestion = HttpUtility.UrlEncode(question);
                             string strAnswer = MD5.Encrypt(formQuestion.Answer).ToUpper();
@@ -439,10 +444,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                         else
                         {
                             MessageBox.Show("未获得该相册授权，进行下一个相册的分析");
-                            // Cancelling skips only this page. The next page of the same album
-                            // shows the dialog again, and pageStart is not advanced for the
-                            // skipped page.
-                            continue;
+                            // Cancelling skips the rest of this album.
+                            break;
                         }
                     }
                     else if (priv == 1)

@@ -123,23 +123,23 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                             for (int i = 0 ; i < array.Count ; ++i)
                             {
                                 JObject one = array[i] as JObject;
-                                // Any malformed album entry stops the loop, so later albums are
-                                // dropped, not just this one.
+                                // A malformed album entry is skipped; later albums are still
+                                // read.
                                 if (one == null)
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 JValue id = one["id"] as JValue;
                                 if (id == null)
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 string albumid = id.Value as string;
                                 if (string.IsNullOrEmpty(albumid))
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 // The album's photo list for the uid found at level 0, as JSONP.
@@ -149,12 +149,12 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                                 JValue name = one["name"] as JValue;
                                 if( name == null )
                                 {
-                                    break;
+                                    continue;
                                 }
                                 string albumName = name.Value as string;
                                 if( string.IsNullOrEmpty( albumName ) )
                                 {
-                                    break;
+                                    continue;
                                 }
                                 string md5Value = Landeria.CommonLib.App.Cryptography.MD5.Encrypt( url );
                                 SpiderObject se = SpiderObject.createChild( spider , url , md5Value );
@@ -208,34 +208,35 @@ namespace Obremex.Download.PlugIn.Obremex.Album
 
                 for( int i = 0 ; i < array.Count ; ++i )
                 {
+                    // A picture lacking a field is skipped; later pictures are still read.
                     JObject one = array[i] as JObject;
                     if( one == null )
                     {
-                        break;
+                        continue;
                     }
 
                     JValue origin_url = one["origin_url"] as JValue;
                     if( origin_url == null )
                     {
-                        break;
+                        continue;
                     }
 
                     string url = origin_url.Value as string;
                     if( string.IsNullOrEmpty( url ) )
                     {
-                        break;
+                        continue;
                     }
 
                     JValue name = one["name"] as JValue;
                     if( name == null )
                     {
-                        break;
+                        continue;
                     }
 
                     string picName = name.Value as string;
                     if( string.IsNullOrEmpty( picName ) )
                     {
-                        break;
+                        continue;
                     }
 
                     // Duplicate names get a numbered suffix: a third "a" becomes "a(2)" after "a"

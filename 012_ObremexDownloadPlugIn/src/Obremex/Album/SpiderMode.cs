@@ -41,6 +41,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 if( frm.ShowDialog() == DialogResult.OK )
                 {
                 }
+                frm.Dispose();
             }
             else
             {
