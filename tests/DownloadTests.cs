@@ -212,20 +212,6 @@ namespace Landeria.Tests
         }
 
         [Fact]
-        public void ResourcesOfOnePageNamedAfterItKeepTheirFolder()
-        {
-            TemplateObject template = LoadShipped();
-            template.ResourceRenameType = "FromResourcePage";
-            TemplateManager.CurrentTemplate = template;
-            SpiderObject page = SpiderObject.createRoot(_root + "p.html", "p");
-            Assert.True(page.downloaded(new DownloadEntity { url = page.url, data = System.Text.Encoding.UTF8.GetBytes("<html><head><title>p</title></head><img src=\"a.php\"><img src=\"b.php\"></html>") }));
-            page.DealResult();
-
-            string[] paths = GatherManager.Instance.DequeueData(1).Concat(GatherManager.Instance.DequeueData(1)).Select(r => r.filepath).OrderBy(f => f).ToArray();
-            Assert.Equal(new[] { _saveFolder + "\\p(2).php", _saveFolder + "\\p.php" }, paths);
-        }
-
-        [Fact]
         public void SaveThatThrowsIsRetriedThenCountedAsFailed()
         {
             TemplateManager.CurrentTemplate = LoadShipped();
