@@ -140,49 +140,41 @@ namespace Obremex.Download.Gather
             List<ResourceSaveInfo> list = Instance.DequeueData(1);
             foreach (ResourceSaveInfo p in list)
             {
+                int mResult = 0;
                 try
                 {
-                    int mResult = 0;
-                    // A save that throws (a network error, say) counts as a failed save below.
-                    try
-                    {
-                        mResult = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
-                    }
-                    catch (Exception e)
-                    {
-                        Landeria.CommonLib.App.Log.OutputException(e);
-                    }
-                    if (mResult == 1 || mResult == 2)
-                    {
-                        lock (mWorkingCountLock)
-                        {
-                            Instance.FinishedCount += 1;
-                        }
-                    }
-                    else
-                    {
-                        if (p.failedCount > 3)
-                        {
-                            lock (mWorkingCountLock)
-                            {
-                                Instance.FailedCount += 1;
-                            }
-                        }
-                        else
-                        {                            
-                            p.failedCount += 1;
-                            lock (mDownloadQuqueLock)
-                            {
-                                htURL.Remove(p.resourceURL);
-                            }
-                            Instance.AppendData(p);                            
-                        }                         
-                    }
+                    mResult = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
                 }
                 catch (Exception e)
                 {
-                    p.failedCount += 1;
+                    // A save that throws (a network error, say) counts as a failed save below.
                     Landeria.CommonLib.App.Log.OutputException(e);
+                }
+                if (mResult == 1 || mResult == 2)
+                {
+                    lock (mWorkingCountLock)
+                    {
+                        Instance.FinishedCount += 1;
+                    }
+                }
+                else
+                {
+                    if (p.failedCount > 3)
+                    {
+                        lock (mWorkingCountLock)
+                        {
+                            Instance.FailedCount += 1;
+                        }
+                    }
+                    else
+                    {                            
+                        p.failedCount += 1;
+                        lock (mDownloadQuqueLock)
+                        {
+                            htURL.Remove(p.resourceURL);
+                        }
+                        Instance.AppendData(p);                            
+                    }                         
                 }
             }
             lock (mWorkingCountLock)
