@@ -74,7 +74,20 @@ namespace Landeria.CommonLib.WinForm.Controls
         /// </summary>
         public LanderiaTreeNode getFirstCheckedNode()
         {
-            return SelectedNode as LanderiaTreeNode;
+            return getFirstCheckedNode(Nodes);
+        }
+
+        private LanderiaTreeNode getFirstCheckedNode(TreeNodeCollection nodes)
+        {
+            foreach (LanderiaTreeNode item in nodes)
+            {
+                LanderiaTreeNode node = item.Checked ? item : getFirstCheckedNode(item.Nodes);
+                if (node != null)
+                {
+                    return node;
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -95,7 +108,7 @@ namespace Landeria.CommonLib.WinForm.Controls
         /// </summary>
         public bool existCheckedNode()
         {
-            if (SelectedNode != null)
+            if (getFirstCheckedNode() != null)
             {
                 return true;
             }
