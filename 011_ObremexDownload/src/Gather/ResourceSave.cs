@@ -131,8 +131,9 @@ namespace Obremex.Download.Gather
                     break;
             }
 
-            // Same naming rules as getResourceSaveInfo, except that ResourceFileFolder keeps the URL's
-            // folders here (there the page title and index name the file); the folder passed in is used as given.
+            // Same naming rules as getResourceSaveInfo, except that ResourceFileFolder keeps the
+            // URL's folders here (there the page title and index name the file); the folder passed
+            // in is used as given.
             return String.Format(@"{0}\{1}", saveFolder, removeDotSegments(filename));
         }
         #endregion
