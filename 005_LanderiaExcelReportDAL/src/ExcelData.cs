@@ -60,9 +60,7 @@ namespace Landeria.ExcelReport.DAL
         public DataSet getDS(string sql)
         {
             // The SQL runs unchanged against the configured source, with no connection test first.
-            DataSet ds = DBControll.DBConnect.getDSBySQL(sql);
-
-            return ds;
+            return DBControll.DBConnect.getDSBySQL(sql);
         }
 
     }
