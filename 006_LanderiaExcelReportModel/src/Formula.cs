@@ -90,8 +90,7 @@ namespace Landeria.ExcelReport.Model
             // skipped.
             string col = buffer.Substring(1);
 
-            string colBuffer = col;
-            string[] strs = colBuffer.Split(',');
+            string[] strs = col.Split(',');
             foreach(string str in strs)
             {
                 if (str.Length > 0)
@@ -131,8 +130,7 @@ namespace Landeria.ExcelReport.Model
             // example, "{a,b}}" (length 6) gives Substring(1, 3) = "a,b". Empty entries are kept
             // here.
             string strGroup = buffer.Substring(1, buffer.Length-3);
-            string sGroup = strGroup.Substring(0);
-            string[] tGroups = sGroup.Split(',');
+            string[] tGroups = strGroup.Split(',');
             foreach (string tGroup in tGroups)
             {
                 groups.Add(tGroup);
