@@ -84,20 +84,20 @@ namespace Landeria.Framework.DAL.Admin
         {
             try
             {
-                UserGroupMap dal4 = new UserGroupMap();
-                DataSet ds4 = dal4.getUserGroups(this.LoginName);
-                for (int i = 0; i < ds4.Tables[0].Rows.Count; i++)
+                UserGroupMap groupMap = new UserGroupMap();
+                DataSet groups = groupMap.getUserGroups(this.LoginName);
+                for (int i = 0; i < groups.Tables[0].Rows.Count; i++)
                 {
-                    DataRow dr4 = ds4.Tables[0].Rows[i];
-                    string groupCode = dr4["fGroupCode"].ToString();
+                    DataRow groupRow = groups.Tables[0].Rows[i];
+                    string groupCode = groupRow["fGroupCode"].ToString();
 
                     UserGroupRightMap dal = new UserGroupRightMap();
                     DataSet ds = dal.getGroupRights(groupCode);
                     for (int j = 0; j < ds.Tables[0].Rows.Count; j++)
                     {
                         DataRow dr = ds.Tables[0].Rows[j];
-                        string rightcode = dr["fRightCode"].ToString();
-                        if (rightcode == rightCode)
+                        string groupRightCode = dr["fRightCode"].ToString();
+                        if (groupRightCode == rightCode)
                             return true;
                     }
                 }
