@@ -32,11 +32,11 @@ namespace Landeria.Framework.DAL.Admin
             return DBControll.DBConnect.execute(strSql);
         }
 
-        public DataSet getGroupRights(string roleCode)
+        public DataSet getGroupRights(string groupCode)
         {
             try
             {
-                string strWhere = string.Format("fGroupCode = {0}", DBControll.DBConnect.sqlValue(roleCode));
+                string strWhere = string.Format("fGroupCode = {0}", DBControll.DBConnect.sqlValue(groupCode));
                 return DBControll.DBConnect.getDS(ObjectName, strWhere, "");
             }
             catch (Exception ex)
