@@ -21,14 +21,14 @@ namespace Landeria.CommonLib.Web.Common
         }
         public void showMessageAndEnd(string strMessage)
         {
-            string b = string.Format("<script language='javascript'>alert('{0}');</script>", HttpUtility.JavaScriptStringEncode(strMessage));
-            HttpContext.Current.Response.Write(b);
+            string script = string.Format("<script language='javascript'>alert('{0}');</script>", HttpUtility.JavaScriptStringEncode(strMessage));
+            HttpContext.Current.Response.Write(script);
             HttpContext.Current.Response.End();
         }
         public void showMessageAndJump(string strMessage, string strURL)
         {
-            string b = string.Format("<script language='javascript'>alert('{0}');location.href='{1}';</script>", HttpUtility.JavaScriptStringEncode(strMessage), HttpUtility.JavaScriptStringEncode(strURL));
-            HttpContext.Current.Response.Write(b);
+            string script = string.Format("<script language='javascript'>alert('{0}');location.href='{1}';</script>", HttpUtility.JavaScriptStringEncode(strMessage), HttpUtility.JavaScriptStringEncode(strURL));
+            HttpContext.Current.Response.Write(script);
             HttpContext.Current.Response.End();
         }
         public void showMessageAndRefresh(string strMessage)
@@ -37,19 +37,19 @@ namespace Landeria.CommonLib.Web.Common
         }
         public void showMessage(string strMessage)
         {
-            string b = string.Format("alert('{0}');", HttpUtility.JavaScriptStringEncode(strMessage));
-            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
+            string script = string.Format("alert('{0}');", HttpUtility.JavaScriptStringEncode(strMessage));
+            Page.ClientScript.RegisterStartupScript(GetType(), script, script, true);
         }
         public void showMessageAndClose(string strMessage)
         {
-            string b = string.Format("<script language='javascript'>alert('{0}');window.opener=null;window.open('','_self');window.close();</script>", HttpUtility.JavaScriptStringEncode(strMessage));
-            HttpContext.Current.Response.Write(b);
+            string script = string.Format("<script language='javascript'>alert('{0}');window.opener=null;window.open('','_self');window.close();</script>", HttpUtility.JavaScriptStringEncode(strMessage));
+            HttpContext.Current.Response.Write(script);
             HttpContext.Current.Response.End();
         }
         public void close(bool isConfirm)
         {
-            string b = Client.Script.getCloseScript(isConfirm);
-            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
+            string script = Client.Script.getCloseScript(isConfirm);
+            Page.ClientScript.RegisterStartupScript(GetType(), script, script, true);
         }
         public void showError(string strError)
         {
@@ -57,8 +57,8 @@ namespace Landeria.CommonLib.Web.Common
         }
         public void doAction(bool bSucces, Action action, string strURL)
         {
-            string empty = string.Empty;
-            empty = (bSucces ? "操作成功" : "操作失败");
+            string message = string.Empty;
+            message = (bSucces ? "操作成功" : "操作失败");
             Action action2 = action;
             Action action3 = action2;
             if (action3 != Action.Action_Refresh)
@@ -67,28 +67,28 @@ namespace Landeria.CommonLib.Web.Common
                 {
                     if (action3 == Action.Action_Close)
                     {
-                        showMessageAndClose(empty);
+                        showMessageAndClose(message);
                     }
                     else
                     {
-                        showMessage(empty);
+                        showMessage(message);
                     }
                 }
                 else
                 {
-                    showMessageAndJump(empty, strURL);
+                    showMessageAndJump(message, strURL);
                 }
             }
             else
             {
-                showMessageAndRefresh(empty);
+                showMessageAndRefresh(message);
             }
         }
         public void openWindow(string name, string url)
         {
             name = name + "_" + DateTime.Now.Ticks.ToString();
-            string b = string.Format("window.open('{0}','{1}','toolbar=no,status=no,height=500,resizable=yes')", HttpUtility.JavaScriptStringEncode(url), HttpUtility.JavaScriptStringEncode(name));
-            Page.ClientScript.RegisterStartupScript(GetType(), b, b, true);
+            string script = string.Format("window.open('{0}','{1}','toolbar=no,status=no,height=500,resizable=yes')", HttpUtility.JavaScriptStringEncode(url), HttpUtility.JavaScriptStringEncode(name));
+            Page.ClientScript.RegisterStartupScript(GetType(), script, script, true);
         }
         public string checkInputValue(string strValue)
         {
