@@ -122,7 +122,6 @@ namespace Landeria.CommonLib.Util
         /// <returns>有些网页用的是个 gb2312  或者 GBK 返回的格式</returns>    
         public static string getHtmlContent(byte[] data)
         {
-            string strReturn = "";
             // The first decode with the system default encoding is only used to find the meta
             // charset inside <head>; the bytes are decoded again below.
             String strContent = System.Text.Encoding.Default.GetString(data);
@@ -159,9 +158,7 @@ namespace Landeria.CommonLib.Util
             strCodeType = strCodeType.Replace(" ", "").ToLower();
 
             
-            strReturn = System.Text.Encoding.GetEncoding(strCodeType).GetString(data);
-
-            return strReturn;
+            return System.Text.Encoding.GetEncoding(strCodeType).GetString(data);
         }
     }
 }

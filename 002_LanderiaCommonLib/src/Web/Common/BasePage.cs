@@ -59,13 +59,11 @@ namespace Landeria.CommonLib.Web.Common
         {
             string message = string.Empty;
             message = (bSucces ? "操作成功" : "操作失败");
-            Action action2 = action;
-            Action action3 = action2;
-            if (action3 != Action.Action_Refresh)
+            if (action != Action.Action_Refresh)
             {
-                if (action3 != Action.Action_Jump)
+                if (action != Action.Action_Jump)
                 {
-                    if (action3 == Action.Action_Close)
+                    if (action == Action.Action_Close)
                     {
                         showMessageAndClose(message);
                     }

@@ -651,8 +651,7 @@ namespace Landeria.CommonLib.Web.Controls
         /// <returns></returns>
         private string getRenderHTML()
         {
-            string p = "";
-            return p;
+            return "";
         }
         /// <summary>
         /// 绑定数据项时对数据项处理。
