@@ -322,9 +322,6 @@ namespace Landeria.CommonLib.UI.WebForm
             if (commandName == null)
                 return;
 
-            // The result of this call is discarded, so it has no effect on the comparisons below.
-            string.IsInterned(commandName);
-
             //HANDLE Next Prev Page
             if (e.CommandName == "Page")
             {
