@@ -424,17 +424,17 @@ namespace Landeria.CommonLib.UI.WebForm
 
             if (cell.Controls.Count > 0)
             {
-                ControlCollection c1 = cell.Controls[0].Controls;
-                if (c1.Count > 0)
+                ControlCollection pagerRows = cell.Controls[0].Controls;
+                if (pagerRows.Count > 0)
                 {
                     // Assumes the pager cell holds a table whose first row's first cell receives
                     // the built-in pager links; the selector, count and spacer are inserted at
                     // positions 0 to 3 ahead of those links.
-                    ControlCollection c2 = c1[0].Controls[0].Controls;
-                    c2.AddAt(0, new Literal() { Text = "每页" });
-                    c2.AddAt(1, box);
-                    c2.AddAt(2, new Literal() { Text = string.Format("共{0}条记录 ", RecordsCount.ToString()) });
-                    c2.AddAt(3, new Literal() { Text = "　" });
+                    ControlCollection linkCellControls = pagerRows[0].Controls[0].Controls;
+                    linkCellControls.AddAt(0, new Literal() { Text = "每页" });
+                    linkCellControls.AddAt(1, box);
+                    linkCellControls.AddAt(2, new Literal() { Text = string.Format("共{0}条记录 ", RecordsCount.ToString()) });
+                    linkCellControls.AddAt(3, new Literal() { Text = "　" });
                 }
             }
         }
@@ -453,7 +453,7 @@ namespace Landeria.CommonLib.UI.WebForm
             bool thereIsNextPage = this.PageIndex < this.PageCount - 1;
 
             //Go to First
-            LinkButton lb1 = new LinkButton()
+            LinkButton firstButton = new LinkButton()
             {
                 ID = "First",
                 CommandName = "Page",
@@ -465,11 +465,11 @@ namespace Landeria.CommonLib.UI.WebForm
             };
 
             cell.Controls.Add(new LiteralControl("[ "));
-            cell.Controls.Add(lb1);
+            cell.Controls.Add(firstButton);
 
             //Go to Previous Page
             cell.Controls.Add(new LiteralControl(" | "));
-            LinkButton lb2 = new LinkButton()
+            LinkButton prevButton = new LinkButton()
             {
                 ID = "Prev",
                 CommandName = "Page",
@@ -480,12 +480,12 @@ namespace Landeria.CommonLib.UI.WebForm
                 Enabled = enableNavButton ? thereIsPrevPage : false
             };
 
-            cell.Controls.Add(lb2);
+            cell.Controls.Add(prevButton);
 
             //Element for Next page
 
             cell.Controls.Add(new LiteralControl(" | "));
-            LinkButton lb3 = new LinkButton()
+            LinkButton nextButton = new LinkButton()
             {
                 ID = "Next",
                 CommandName = "Page",
@@ -496,11 +496,11 @@ namespace Landeria.CommonLib.UI.WebForm
                 Enabled = enableNavButton ? thereIsNextPage : false
             };
 
-            cell.Controls.Add(lb3);
+            cell.Controls.Add(nextButton);
 
             //Go to last Page
             cell.Controls.Add(new LiteralControl(" | "));
-            LinkButton lb4 = new LinkButton()
+            LinkButton lastButton = new LinkButton()
             {
                 ID = "Last",
                 CommandName = "Page",
@@ -511,9 +511,9 @@ namespace Landeria.CommonLib.UI.WebForm
                 Enabled = enableNavButton ? thereIsNextPage : false
             };
 
-            cell.Controls.Add(lb4);
+            cell.Controls.Add(lastButton);
 
-            LinkButton lb5 = new LinkButton()
+            LinkButton resetButton = new LinkButton()
             {
                 ID = "Reset",
                 CommandName = "Page",
@@ -524,9 +524,9 @@ namespace Landeria.CommonLib.UI.WebForm
                 Enabled = true
             };
 
-            lb5.Click += new EventHandler(OnResetButton_Click);
+            resetButton.Click += new EventHandler(OnResetButton_Click);
 
-            cell.Controls.Add(lb5);
+            cell.Controls.Add(resetButton);
 
             cell.Controls.Add(new LiteralControl(" ] "));
         }
