@@ -103,16 +103,16 @@ namespace Landeria.CommonLib.Common
             // After quotes are doubled, the string still contains "'", so any input that had a
             // quote matches the first token and becomes empty.
             strBuffer = strBuffer.Replace("'", "''");
-            string str = "'|;|and|exec|insert|select|delete|update|count|*|%|chr|mid|master|truncate|char|declare";
-            string[] s;
-            s = str.Split('|');
-            int i, j;
-            for (i = 0; i <= s.GetUpperBound(0); i++)
+            string strForbidden = "'|;|and|exec|insert|select|delete|update|count|*|%|chr|mid|master|truncate|char|declare";
+            string[] forbidden;
+            forbidden = strForbidden.Split('|');
+            int i, index;
+            for (i = 0; i <= forbidden.GetUpperBound(0); i++)
             {
                 // Keywords match as whole words in any case, so "SELECT" is blanked while "Sandra"
                 // is let through; the symbols match anywhere.
-                j = char.IsLetter(s[i][0]) ? (Regex.IsMatch(strBuffer, @"\b" + s[i] + @"\b", RegexOptions.IgnoreCase) ? 0 : -1) : strBuffer.IndexOf(s[i]);
-                if (j >= 0)
+                index = char.IsLetter(forbidden[i][0]) ? (Regex.IsMatch(strBuffer, @"\b" + forbidden[i] + @"\b", RegexOptions.IgnoreCase) ? 0 : -1) : strBuffer.IndexOf(forbidden[i]);
+                if (index >= 0)
                 {
                     strBuffer = "";
                     break;
