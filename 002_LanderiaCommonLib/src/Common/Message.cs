@@ -69,31 +69,31 @@ namespace Landeria.CommonLib.Common
         }
 
         Queue _listMessage = new Queue();
-        object _objMessage = new object();
+        object _lockMessage = new object();
 
         public void addMessage(string strMessage, Message.MessageType type)
         {
             Message msg = new Message(strMessage, type);
 
-            Monitor.Enter(_objMessage);
+            Monitor.Enter(_lockMessage);
             if (_listMessage.Count > 100)
             {
                 _listMessage.Dequeue();
             }
             _listMessage.Enqueue(msg);
-            Monitor.Exit(_objMessage);
+            Monitor.Exit(_lockMessage);
         }
 
         public Message popMessage()
         {
             Message msgMessage = new Message();
 
-            Monitor.Enter(_objMessage);
+            Monitor.Enter(_lockMessage);
             if (_listMessage.Count > 0)
             {
                 msgMessage = (Message)_listMessage.Dequeue();
             }
-            Monitor.Exit(_objMessage);
+            Monitor.Exit(_lockMessage);
             return msgMessage;
         }
     }
