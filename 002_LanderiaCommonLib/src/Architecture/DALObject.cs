@@ -79,9 +79,7 @@ namespace Landeria.CommonLib.Architecture
 
         public static DALObject createInstance<T>() {
             
-            object obj = Activator.CreateInstance<T>();
-            
-            return obj as DALObject;
+            return Activator.CreateInstance<T>() as DALObject;
         }
 
         /// <summary>
@@ -97,8 +95,7 @@ namespace Landeria.CommonLib.Architecture
         }
 
         public static string getFrom<T>() {
-            DALObject obj = createInstance<T>();
-            return obj._from;
+            return createInstance<T>()._from;
         }
 
 
@@ -255,7 +252,6 @@ namespace Landeria.CommonLib.Architecture
             if (string.IsNullOrEmpty(_from))
                 return "";
 
-            string PreSQL = _preSQL;
             string Select = _select;
             string From = _from;
             string Where = "1=1 " + _where;
@@ -614,8 +610,7 @@ namespace Landeria.CommonLib.Architecture
                 cmd.Transaction = trans;
                 if (values != null && values.Length > 0)
                     cmd.Parameters.AddRange(values);
-                int ret = cmd.ExecuteNonQuery();
-                return ret;
+                return cmd.ExecuteNonQuery();
             }
             catch (Exception ex) {
                 Log.OutputException(ex);
@@ -625,8 +620,7 @@ namespace Landeria.CommonLib.Architecture
         }
 
         public bool ExecuteSQLWithTrans(string sql, SqlParameter[] values, ref SqlConnection conn, ref SqlTransaction trans) {
-            int ret =  ExecuteCommandWithTrans(sql, CommandType.Text, ref conn, ref trans, values);
-            return ret > 0;
+            return ExecuteCommandWithTrans(sql, CommandType.Text, ref conn, ref trans, values) > 0;
         }
 
         public bool ExecuteSQLWithTransNoParam(string sql, ref SqlConnection conn, ref SqlTransaction trans) {
@@ -648,8 +642,7 @@ namespace Landeria.CommonLib.Architecture
                 cmd.Transaction = trans;
                 if (values != null && values.Length > 0)
                     cmd.Parameters.AddRange(values);
-                object ret = cmd.ExecuteScalar();
-                return ret;
+                return cmd.ExecuteScalar();
             }
             catch (Exception ex)
             {
