@@ -17,15 +17,15 @@ namespace Landeria.CommonLib.Architecture {
 
             // A column the row lacks reads as null, so it returns default(T) the same way a DBNull
             // does.
-            object obj = dr.Table.Columns.Contains(strField) ? dr[strField] : null;
+            object value = dr.Table.Columns.Contains(strField) ? dr[strField] : null;
 
-            if (obj == null || DBNull.Value == obj) {
+            if (value == null || DBNull.Value == value) {
                 return default(T);
             }
             else {
                 // An unboxing cast, so T must match the stored type exactly; an Int32 column read
                 // as long throws.
-                return (T)obj;
+                return (T)value;
             }
         }
 
