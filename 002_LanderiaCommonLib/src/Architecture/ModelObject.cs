@@ -45,9 +45,7 @@ namespace Landeria.CommonLib.Architecture {
         /// T must have a public constructor taking one DataRow, and it must accept null.
         /// </summary>
         public static T createInstance(DataRow dr) {
-            object[] parms = new object[] { dr };
-
-            return (T)Activator.CreateInstance(typeof(T), parms);
+            return (T)Activator.CreateInstance(typeof(T), new object[] { dr });
         }
 
         public static T createInstance() {
