@@ -56,8 +56,8 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             {
                 #region Group
                 if (listParam.Count <= 1) return -1;
-                string sheetName = listParam[0] as string;
-                DataSet ds = getDataSet(sheetName);
+                string dataSetName = listParam[0] as string;
+                DataSet ds = getDataSet(dataSetName);
                 string strLastValue = "";
                 int rowBegin = row;
                 string strGroupName = listParam[1] as string;
@@ -85,12 +85,12 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             else if (strName == "Select")
             {
                 #region Select
-                string sheetName = listParam[0] as string;
-                string fieldExt = listParam[1] as string;
-                DataSet ds = getDataSet(sheetName);
+                string dataSetName = listParam[0] as string;
+                string fieldName = listParam[1] as string;
+                DataSet ds = getDataSet(dataSetName);
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    string strValue = dr[fieldExt].ToString();
+                    string strValue = dr[fieldName].ToString();
                     workSheet.UsedRange.Cells[rowTemp, col] = strValue;
                     rowTemp += 1;
                     if (ds.Tables[0].Rows.IndexOf(dr) != ds.Tables[0].Rows.Count - 1)
