@@ -141,18 +141,18 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             Int32 iCount = modelFormula.columns.Count;
             Int32 iStart = row;
             Int32 iEnd = iRow;
-            var strAlias = "";
+            var strLastValue = "";
             Int32 iMergeStart = iStart;
             foreach (Int32 iColMerge in arrayColGroup)
             {
-                strAlias = "";
+                strLastValue = "";
                 iMergeStart = iStart;
                 Int32 iCursorEnd = iStart;
                 for (; iCursorEnd < iEnd; iCursorEnd++)
                 {
                     Range rCell = workSheet.UsedRange.Cells[iCursorEnd, iColMerge] as Range;
                     var strValueMerge = rCell.Text.ToString();
-                    if (strValueMerge != strAlias)
+                    if (strValueMerge != strLastValue)
                     {
                         ///合并列
                         if (iCursorEnd - iMergeStart > 1)
@@ -160,7 +160,7 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
                             this.mergeCell(workSheet, iMergeStart, iCursorEnd - 1, iColMerge, iColMerge);
                         }
                         iMergeStart = iCursorEnd;
-                        strAlias = strValueMerge;
+                        strLastValue = strValueMerge;
                     }
                 }
                 if (iCursorEnd - iMergeStart > 1)
