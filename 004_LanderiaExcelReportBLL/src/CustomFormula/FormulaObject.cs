@@ -24,7 +24,6 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             ReportServer server = new ReportServer();
             Landeria.ExcelReport.Model.DataCenter centerModel =
                 server.getByID<Landeria.ExcelReport.Model.DataCenter>(dataSetModel.serverID.ToString());
-            string strDBString = centerModel.connString;
 
             Landeria.ExcelReport.DAL.ExcelData xData = new Landeria.ExcelReport.DAL.ExcelData();
             xData.setServerInfo(centerModel.type, centerModel.connString);
@@ -138,7 +137,6 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             }
             #endregion 
             #region 合并单元格
-            Int32 iCount = modelFormula.columns.Count;
             Int32 iStart = row;
             Int32 iEnd = iRow;
             var strLastValue = "";

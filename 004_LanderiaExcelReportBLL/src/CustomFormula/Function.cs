@@ -26,7 +26,6 @@ namespace Landeria.ExcelReport.BLL.CustomFormula
             ReportServer server = new ReportServer();
             Landeria.ExcelReport.Model.DataCenter centerModel =
                 server.getByID<Landeria.ExcelReport.Model.DataCenter>(dataSetModel.serverID.ToString());
-            string strDBString = centerModel.connString;
 
             Landeria.ExcelReport.DAL.ExcelData xData = new Landeria.ExcelReport.DAL.ExcelData();
             xData.setServerInfo(centerModel.type, centerModel.connString);
