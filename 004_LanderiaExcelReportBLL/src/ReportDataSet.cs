@@ -33,9 +33,7 @@ namespace Landeria.ExcelReport.BLL
             if (string.IsNullOrEmpty(number) || number == "0")
                 return new Landeria.ExcelReport.Model.ReportDataSet();
 
-            Landeria.ExcelReport.Model.ReportDataSet data = getFirst<Landeria.ExcelReport.Model.ReportDataSet>("", strFilter, "");
-
-            return data;
+            return getFirst<Landeria.ExcelReport.Model.ReportDataSet>("", strFilter, "");
         }
     }
 }

@@ -9,8 +9,7 @@ namespace Landeria.ExcelReport.BLL
 
         public bool testConnect(string strType, string strConnectString)
         {
-            Landeria.ExcelReport.DAL.ReportServer da = new Landeria.ExcelReport.DAL.ReportServer();
-            return da.testConnect(strType, strConnectString);
+            return new Landeria.ExcelReport.DAL.ReportServer().testConnect(strType, strConnectString);
         }
     }
 }
