@@ -61,11 +61,11 @@ namespace Landeria.ExcelReport.BLL.DynamicCompile
             }
             IRemoteInterface tp = (IRemoteInterface)instance;
             object[] parameter = {"Sample."};
-            object obj = tp.Invoke(methodname, parameter);
+            object result = tp.Invoke(methodname, parameter);
             tp = null;
             AppDomain.Unload(domain);
             File.Delete("DynamicalCode.dll");
-            return obj;
+            return result;
         }
     }
 }
