@@ -215,7 +215,7 @@ namespace Landeria.ExcelReport
                 string path = string.Format("Menu.aspx?IsShowAllProduct={3}&productID={0}&MenuID={1}&Title={2}", currentProductID, item.id, item.name, 0);
                 string description = item.description;
 
-                MenuStrip pMenuStrip = menuStrip1 as MenuStrip;
+                MenuStrip pMenuStrip = menuStrip1;
                 LanderiaMenuItem ftn = new LanderiaMenuItem();
                 ftn.Name = text;
                 // The display text doubles as the ToolStrip Name, so two menus with the same name
