@@ -128,8 +128,6 @@ namespace Landeria.ExcelReport
                 if (item.isValid == false) continue;
                 string text = item.name;
                 string value = item.id.ToString();
-                string filepath = item.excelFilePath;
-                string description = item.description;
                 string fullpath = string.Format("{0}\\{1}", getTemplateFilepath(), item.excelFilePath); //文件名
 
                 LanderiaTreeNode ftn = new LanderiaTreeNode();
@@ -211,9 +209,6 @@ namespace Landeria.ExcelReport
             {
                 if (item.isValid == false) continue;
                 string text = item.name;
-                string value = item.id.ToString();
-                string path = string.Format("Menu.aspx?IsShowAllProduct={3}&productID={0}&MenuID={1}&Title={2}", currentProductID, item.id, item.name, 0);
-                string description = item.description;
 
                 MenuStrip pMenuStrip = menuStrip1;
                 LanderiaMenuItem ftn = new LanderiaMenuItem();
@@ -381,8 +376,6 @@ namespace Landeria.ExcelReport
                     Point pt3 = new Point(myTabRect.X + 3, myTabRect.Y + myTabRect.Height - 3);
                     Point pt4 = new Point(myTabRect.X + myTabRect.Width - 3, myTabRect.Y + 3);
                     e.Graphics.DrawLine(p, pt3, pt4);
-
-                    Point pt5 = new Point(myTabRect.X - 50, 4);
                 }
             }
             catch (System.Exception)
