@@ -296,21 +296,17 @@ namespace Landeria.ExcelReport
             switch (strURL)
             {
                 case "DataCenterManager":
-                    DataCenterList dataCenterList = new DataCenterList();
-                    ucTemp = dataCenterList;
+                    ucTemp = new DataCenterList();
                     break;
                 case "DataSetManager":
-                    DataSetList dataSetList = new DataSetList();
-                    ucTemp = dataSetList;
+                    ucTemp = new DataSetList();
                     break;
                 case "CatalogManager":            //目录管理
                     string strCatalogType = Global.Instance.appConfig.getValue("ExcelCatalogType");
-                    CatalogControl catalogControlExcel = new CatalogControl(strCatalogType);
-                    ucTemp = catalogControlExcel;
+                    ucTemp = new CatalogControl(strCatalogType);
                     break;
                 case "TemplateManager":
-                    TemplateList formWinFormTemplateManager = new TemplateList();
-                    ucTemp = formWinFormTemplateManager;
+                    ucTemp = new TemplateList();
                     break;
                 case "MainPage":          //系统主页
                     WebBrowser usclMainPage = new WebBrowser();
@@ -319,8 +315,7 @@ namespace Landeria.ExcelReport
                     ucTemp = usclMainPage;
                     break;
                 case "SQLQuery":
-                    SQLQuery sqlQuery = new SQLQuery();
-                    ucTemp = sqlQuery;
+                    ucTemp = new SQLQuery();
                     break;
                 default:
                     MessageForm.showMessage("此功能尚未开放。");
