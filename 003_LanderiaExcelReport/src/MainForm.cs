@@ -130,21 +130,21 @@ namespace Landeria.ExcelReport
                 string value = item.id.ToString();
                 string fullpath = string.Format("{0}\\{1}", getTemplateFilepath(), item.excelFilePath); //文件名
 
-                LanderiaTreeNode ftn = new LanderiaTreeNode();
+                LanderiaTreeNode templateNode = new LanderiaTreeNode();
                 // A template with no local file under TemplateFile is grayed out. It can still be
                 // opened, because TreeClick offers to download it.
                 if (File.Exists(fullpath) == false)
                 {
-                    ftn.ForeColor = Color.Gray;
+                    templateNode.ForeColor = Color.Gray;
                 }
-                ftn.Text = text;
-                ftn.Value = value;
-                ftn.UserData = item;
+                templateNode.Text = text;
+                templateNode.Value = value;
+                templateNode.UserData = item;
 
-                ftn.ImageIndex = 1;
-                ftn.SelectedImageIndex = 1;
+                templateNode.ImageIndex = 1;
+                templateNode.SelectedImageIndex = 1;
 
-                parentNode.Nodes.Add(ftn);
+                parentNode.Nodes.Add(templateNode);
             }
         }
 
@@ -211,23 +211,23 @@ namespace Landeria.ExcelReport
                 string text = item.name;
 
                 MenuStrip pMenuStrip = menuStrip1;
-                LanderiaMenuItem ftn = new LanderiaMenuItem();
-                ftn.Name = text;
+                LanderiaMenuItem menuItem = new LanderiaMenuItem();
+                menuItem.Name = text;
                 // The display text doubles as the ToolStrip Name, so two menus with the same name
                 // get the same Name.
-                ftn.Text = text;
-                ftn.Click += new EventHandler(Item_Click);
-                ftn._userData = item;
+                menuItem.Text = text;
+                menuItem.Click += new EventHandler(Item_Click);
+                menuItem._userData = item;
 
                 //查找parent
-                LanderiaMenuItem pitem = LanderiaMenuItem.findItem(pMenuStrip, item.parentID);
-                if (pitem == null)
+                LanderiaMenuItem parentItem = LanderiaMenuItem.findItem(pMenuStrip, item.parentID);
+                if (parentItem == null)
                 {
-                    pMenuStrip.Items.Add(ftn);
+                    pMenuStrip.Items.Add(menuItem);
                 }
                 else
                 {
-                    pitem.DropDownItems.Add(ftn);
+                    parentItem.DropDownItems.Add(menuItem);
                 }
             }
         }
