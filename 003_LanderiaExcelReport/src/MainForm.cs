@@ -354,8 +354,8 @@ namespace Landeria.ExcelReport
 
                 // Both branches of this choice give ScrollBar, so selected and unselected tabs get
                 // the same fill.
-                Color productBorder = e.State == DrawItemState.Selected ? SystemColors.ScrollBar : SystemColors.ScrollBar;
-                using (Brush br = new SolidBrush(productBorder))
+                Color closeBoxColor = e.State == DrawItemState.Selected ? SystemColors.ScrollBar : SystemColors.ScrollBar;
+                using (Brush br = new SolidBrush(closeBoxColor))
                 {
                     e.Graphics.FillRectangle(br, myTabRect);
                 }
