@@ -424,8 +424,8 @@ namespace Landeria.ExcelReport
             excelBLL.Template templateBLL = new excelBLL.Template();
             // The template is fetched again by id, because the tree node's copy may not carry the
             // file bytes.
-            excelModel.Template tmp = templateBLL.getByID<excelModel.Template>(template.id.ToString());
-            if (FileTools.writeBinaryData(fullpath, tmp.excelFileData) == false)
+            excelModel.Template storedTemplate = templateBLL.getByID<excelModel.Template>(template.id.ToString());
+            if (FileTools.writeBinaryData(fullpath, storedTemplate.excelFileData) == false)
             {
                 MessageBox.Show("文件创建失败，请查看日志。");
                 return;
