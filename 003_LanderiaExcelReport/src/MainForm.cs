@@ -47,7 +47,7 @@ namespace Landeria.ExcelReport
             InitializeComponent();
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             this.WindowState = FormWindowState.Maximized;
 
@@ -572,7 +572,7 @@ namespace Landeria.ExcelReport
         }
         #endregion
 
-        private void toolStripButtonRefresh_Click_1(object sender, EventArgs e)
+        private void toolStripButtonRefresh_Click(object sender, EventArgs e)
         {
             refreshTreeCtrl();
         }
