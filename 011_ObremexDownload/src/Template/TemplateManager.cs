@@ -278,9 +278,8 @@ namespace Obremex.Download.Template
 
 
         /// <summary>
-        /// Re-downloads every locally usable template over its own file. Here "success" actually
-        /// means "some failure happened", so the method returns true only when every download
-        /// worked and each reloaded template has a non-empty version.
+        /// Re-downloads every locally usable template over its own file; returns true only when
+        /// every download worked and each reloaded template has a non-empty version.
         /// </summary>
         public static bool downloadBuyTemplate()
         {
@@ -291,9 +290,9 @@ namespace Obremex.Download.Template
                 // Passing false marks unlicensed templates' names with the trial suffix; only
                 // MaterialNumber and Version are read afterwards.
                 List<TemplateObject> localTemplate = getLocalUsableTemplate(false);
-                bool success = false;
+                bool failed = false;
 
-                foreach (TemplateObject localTTt in localTemplate)
+                foreach (TemplateObject template in localTemplate)
                 {
 
                     string templateHostPath = Global.config.getValue("CRMWebServiceHost");
@@ -301,35 +300,35 @@ namespace Obremex.Download.Template
                     string webFilepath = string.Format("{0}{1}{2}.xml",
                                                 templateHostPath,
                                                 templateDownloadPath,
-                                                localTTt.MaterialNumber);
+                                                template.MaterialNumber);
 
                     // The target is the live template file, so a completed download replaces the
                     // local copy before its version is checked.
-                    string localFilepath = TemplateObject.getTempalteFilename(localTTt.MaterialNumber);
+                    string localFilepath = TemplateObject.getTempalteFilename(template.MaterialNumber);
                     if (!Landeria.CommonLib.Net.Download.Download2File(webFilepath, localFilepath))
                     {
                         Log.OutputError("" + webFilepath + " 下载到 " + localFilepath + " 失败！");
-                        success = true;
+                        failed = true;
                     }
                     else
                     {
-                        TemplateObject tt = TemplateObject.createInstanceByMaterailName(localTTt.MaterialNumber, false);
-                        if (tt == null)
+                        TemplateObject reloaded = TemplateObject.createInstanceByMaterailName(template.MaterialNumber, false);
+                        if (reloaded == null)
                         {
-                            success = true;
+                            failed = true;
                         }
                         else
                         {
                             // An empty version counts as a failure; a changed one is the update.
-                            if (string.IsNullOrEmpty(tt.Version))
+                            if (string.IsNullOrEmpty(reloaded.Version))
                             {
-                                success = true;
+                                failed = true;
                             }
                         }
                     }
 
                 }
-                return success == false;
+                return failed == false;
 
             }
             catch (Exception ex)
