@@ -99,10 +99,10 @@ namespace Obremex.Download.PlugIn
         public override bool CheckUserInput(string args) {
             string StartPattern = CurrentTemplate.StartURLFormat.Replace("\r", "");
             StartPattern = StartPattern.Replace("\n", "|");
-            Match mathRegext = Regex.Match(args, StartPattern);
+            Match match = Regex.Match(args, StartPattern);
 
 
-            return (mathRegext.Success);
+            return (match.Success);
         }
 
         /// <summary>
@@ -115,9 +115,9 @@ namespace Obremex.Download.PlugIn
            
             string[] startPateerns =StartPattern.Split('\n');
             for (int i = startPateerns.Length - 1 ; i >= 0 ; i--) {
-                Match mathRegext = Regex.Match(args, startPateerns[i]);
-                if (mathRegext.Success) {
-                    startURL.Add(mathRegext.Value);
+                Match match = Regex.Match(args, startPateerns[i]);
+                if (match.Success) {
+                    startURL.Add(match.Value);
                     break;
                 }
 
@@ -128,12 +128,12 @@ namespace Obremex.Download.PlugIn
         /// <summary>
         /// The urlMatch argument is not used; filtering is by level only.
         /// </summary>
-        protected List<SpiderDrillRule> GetMatchedURL(int levle,string urlMatch="" ) {
-            List<SpiderDrillRule> Spiders = new List<SpiderDrillRule>();
+        protected List<SpiderDrillRule> GetMatchedURL(int level,string urlMatch="" ) {
+            List<SpiderDrillRule> rules = new List<SpiderDrillRule>();
            
-            foreach (SpiderDrillRule rspider in SpiderMatchs) {
-                if (rspider.Level == levle) {
-                    Spiders.Add(rspider);
+            foreach (SpiderDrillRule rule in SpiderMatchs) {
+                if (rule.Level == level) {
+                    rules.Add(rule);
 
                 }
             }
@@ -141,7 +141,7 @@ namespace Obremex.Download.PlugIn
 
             
 
-            return Spiders;
+            return rules;
 
         }
         /// <summary>
@@ -149,13 +149,13 @@ namespace Obremex.Download.PlugIn
         /// compiled regex is built on every call.
         /// </summary>
         public SpiderDrillRule GetMatchedRegex(int level, string url) {
-            foreach (SpiderDrillRule sType in SpiderMatchs) {
-                int rLevel = sType.Level;
+            foreach (SpiderDrillRule rule in SpiderMatchs) {
+                int rLevel = rule.Level;
                 if (level == rLevel) {
-                    Regex r = new Regex(sType.URLMatch, RegexOptions.Compiled);
+                    Regex r = new Regex(rule.URLMatch, RegexOptions.Compiled);
                     Match m = r.Match(url);
                     if (m.Success) {
-                        return sType;
+                        return rule;
                         
                     }
                     
@@ -322,11 +322,10 @@ namespace Obremex.Download.PlugIn
                 // Unescapes ampersands after de-duplication, so "a?x=1&amp;y=2" and "a?x=1&y=2"
                 // can both produce children with the same URL.
                 hLink.URL = hLink.URL.Replace("&amp;", "&");
-                // The child's number is the MD5 of its final URL, so the same URL always gets the
-                // same number and folder name.
-                string Number = Landeria.CommonLib.App.Cryptography.MD5.Encrypt(hLink.URL);
-                SpiderObject Ojb = SpiderObject.createChild(spider, hLink.URL, Number);
-                SpiderChildren.Add(Ojb);
+                // The child's md5 is that of its final URL, the key DrillManager files it under.
+                string md5 = Landeria.CommonLib.App.Cryptography.MD5.Encrypt(hLink.URL);
+                SpiderObject child = SpiderObject.createChild(spider, hLink.URL, md5);
+                SpiderChildren.Add(child);
             }
             // Reuses the table for siblings so they are de-duplicated separately from children.
             links.Clear( );
@@ -374,9 +373,9 @@ namespace Obremex.Download.PlugIn
                         hLink.URL = new System.Uri(new System.Uri(spider.url), hLink.URL).AbsoluteUri;
                     }
                     hLink.URL = hLink.URL.Replace("&amp;", "&");
-                    string Number = Landeria.CommonLib.App.Cryptography.MD5.Encrypt(hLink.URL);
-                    SpiderObject Ojb = SpiderObject.createBrother(spider, hLink.URL, Number);
-                    SpiderChildren.Add(Ojb);
+                    string md5 = Landeria.CommonLib.App.Cryptography.MD5.Encrypt(hLink.URL);
+                    SpiderObject brother = SpiderObject.createBrother(spider, hLink.URL, md5);
+                    SpiderChildren.Add(brother);
                 }
 
 
