@@ -140,17 +140,17 @@ namespace Obremex.Download.Gather
             List<ResourceSaveInfo> list = Instance.DequeueData(1);
             foreach (ResourceSaveInfo p in list)
             {
-                int mResult = 0;
+                int result = 0;
                 try
                 {
-                    mResult = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
+                    result = TemplateManager.CurrentTemplate.ProcessEndity.saveResource(p);
                 }
                 catch (Exception e)
                 {
                     // A save that throws (a network error, say) counts as a failed save below.
                     Landeria.CommonLib.App.Log.OutputException(e);
                 }
-                if (mResult == 1 || mResult == 2)
+                if (result == 1 || result == 2)
                 {
                     lock (mWorkingCountLock)
                     {
