@@ -120,8 +120,7 @@ namespace Obremex.Download.Drill
 
             if (regex != null)
             {
-                string strMatch = regex.NumberMatch;
-                Regex re = new Regex(strMatch, RegexOptions.Compiled);
+                Regex re = new Regex(regex.NumberMatch, RegexOptions.Compiled);
                 Match m = re.Match(content);
                 if (m.Success)
                 {

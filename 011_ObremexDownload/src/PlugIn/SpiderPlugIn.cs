@@ -99,10 +99,9 @@ namespace Obremex.Download.PlugIn
         public override bool CheckUserInput(string args) {
             string StartPattern = CurrentTemplate.StartURLFormat.Replace("\r", "");
             StartPattern = StartPattern.Replace("\n", "|");
-            Match match = Regex.Match(args, StartPattern);
 
 
-            return (match.Success);
+            return (Regex.Match(args, StartPattern).Success);
         }
 
         /// <summary>
@@ -150,8 +149,7 @@ namespace Obremex.Download.PlugIn
         /// </summary>
         public SpiderDrillRule GetMatchedRegex(int level, string url) {
             foreach (SpiderDrillRule rule in SpiderMatchs) {
-                int rLevel = rule.Level;
-                if (level == rLevel) {
+                if (level == rule.Level) {
                     Regex r = new Regex(rule.URLMatch, RegexOptions.Compiled);
                     Match m = r.Match(url);
                     if (m.Success) {
@@ -430,8 +428,7 @@ namespace Obremex.Download.PlugIn
                     filepath = filepath.Replace("/", "-");
                      //去掉文件名的非法字符
                     foreach (char invalidPath in System.IO.Path.GetInvalidFileNameChars( )) {
-                        string inValid = invalidPath.ToString( );
-                        filepath = filepath.Replace(inValid, "");
+                        filepath = filepath.Replace(invalidPath.ToString( ), "");
                     }
                     int spiderLevel = saveInfo.level;
                     SpiderObject parent = spider;
@@ -496,8 +493,7 @@ namespace Obremex.Download.PlugIn
             }
             //去掉文件名的非法字符
               foreach (char invalidPath in System.IO.Path.GetInvalidPathChars()) {
-                string inValid = invalidPath.ToString( );
-                  filepath=filepath.Replace(inValid ,"");
+                  filepath=filepath.Replace(invalidPath.ToString( ) ,"");
               }
               // A colon would be read as a drive separator inside the folder, so it is swapped for
               // the full-width colon.

@@ -41,8 +41,7 @@ namespace Obremex.Download.Template
             {
                 if (_CurrentTemplate == null)
                 {
-                    string strCurrent = Global.config.getValue("MaterialNumber");
-                    return TemplateObject.createInstanceByMaterailName(strCurrent, false);
+                    return TemplateObject.createInstanceByMaterailName(Global.config.getValue("MaterialNumber"), false);
                 }
                 else
                 {

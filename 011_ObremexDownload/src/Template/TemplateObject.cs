@@ -302,8 +302,7 @@ namespace Obremex.Download.Template
 
         public bool loadFromMaterialNumber(string materialNumber)
         {
-            string filename = getTempalteFilename(materialNumber);
-            return loadFromXml(filename);
+            return loadFromXml(getTempalteFilename(materialNumber));
         }
 
         /// <summary>
