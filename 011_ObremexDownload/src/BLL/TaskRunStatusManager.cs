@@ -1,7 +1,8 @@
 namespace Obremex.Download.BLL
 {
     /// <summary>
-    /// Shared run state read by DrillManager.IsOver; Start resets AnalysisOverVerifyCount.
+    /// Same members as Obremex.Download.TaskRunStatusManager, the run state DrillManager,
+    /// GatherManager and MainForm use; this separate instance is read by none of them.
     /// </summary>
     public class TaskRunStatusManager
     {
