@@ -427,8 +427,8 @@ namespace Obremex.Download.PlugIn
                     filepath = saveInfo.name + image_ExName;
                     filepath = filepath.Replace("/", "-");
                      //去掉文件名的非法字符
-                    foreach (char invalidPath in System.IO.Path.GetInvalidFileNameChars( )) {
-                        filepath = filepath.Replace(invalidPath.ToString( ), "");
+                    foreach (char invalidChar in System.IO.Path.GetInvalidFileNameChars( )) {
+                        filepath = filepath.Replace(invalidChar.ToString( ), "");
                     }
                     int spiderLevel = saveInfo.level;
                     SpiderObject parent = spider;
@@ -492,8 +492,8 @@ namespace Obremex.Download.PlugIn
                     break;
             }
             //去掉文件名的非法字符
-              foreach (char invalidPath in System.IO.Path.GetInvalidPathChars()) {
-                  filepath=filepath.Replace(invalidPath.ToString( ) ,"");
+              foreach (char invalidChar in System.IO.Path.GetInvalidPathChars()) {
+                  filepath=filepath.Replace(invalidChar.ToString( ) ,"");
               }
               // A colon would be read as a drive separator inside the folder, so it is swapped for
               // the full-width colon.
