@@ -240,7 +240,7 @@ namespace Obremex.Download
       this.tbxUserInput.Name = "tbxUserInput";
       this.tbxUserInput.Size = new System.Drawing.Size(424, 21);
       this.tbxUserInput.TabIndex = 0;
-      this.tbxUserInput.MouseEnter += new System.EventHandler(this.tbxStartURL_MouseEnter);
+      this.tbxUserInput.MouseEnter += new System.EventHandler(this.tbxUserInput_MouseEnter);
       // 
       // llAllUpdate
       // 
@@ -978,7 +978,7 @@ namespace Obremex.Download
       }
     }
 
-    private void tbxStartURL_MouseDown(object sender, MouseEventArgs e)
+    private void tbxUserInput_MouseDown(object sender, MouseEventArgs e)
     {
 
     }
@@ -1303,13 +1303,13 @@ namespace Obremex.Download
     /// Hovering over the input box focuses it and selects its text, so typing replaces the old
     /// keyword.
     /// </summary>
-    private void tbxStartURL_MouseEnter(object sender, EventArgs e)
+    private void tbxUserInput_MouseEnter(object sender, EventArgs e)
     {
       this.tbxUserInput.Focus();
       this.tbxUserInput.SelectAll();
     }
 
-    private void tbxStartURL_MouseHover(object sender, EventArgs e)
+    private void tbxUserInput_MouseHover(object sender, EventArgs e)
     {
       this.tbxUserInput.SelectAll();
     }
