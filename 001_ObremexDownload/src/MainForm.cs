@@ -28,7 +28,7 @@ namespace Obremex.Download
     private System.Windows.Forms.Label label1;
     private System.Windows.Forms.Button buttonStart;
     private System.Windows.Forms.Button buttonPause;
-    private System.Windows.Forms.Timer timer1;
+    private System.Windows.Forms.Timer timerMonitor;
     private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
     private System.Windows.Forms.Timer timerCheckStatus;
     private System.Windows.Forms.ComboBox cbxTemplate;
@@ -92,7 +92,7 @@ namespace Obremex.Download
       this.label1 = new System.Windows.Forms.Label();
       this.buttonStart = new System.Windows.Forms.Button();
       this.buttonPause = new System.Windows.Forms.Button();
-      this.timer1 = new System.Windows.Forms.Timer(this.components);
+      this.timerMonitor = new System.Windows.Forms.Timer(this.components);
       this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
       this.timerCheckStatus = new System.Windows.Forms.Timer(this.components);
       this.cbxTemplate = new System.Windows.Forms.ComboBox();
@@ -156,10 +156,10 @@ namespace Obremex.Download
       this.buttonPause.UseVisualStyleBackColor = true;
       this.buttonPause.Click += new System.EventHandler(this.buttonPause_Click_1);
       // 
-      // timer1
+      // timerMonitor
       // 
-      this.timer1.Interval = 1000;
-      this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+      this.timerMonitor.Interval = 1000;
+      this.timerMonitor.Tick += new System.EventHandler(this.timerMonitor_Tick);
       // 
       // timerCheckStatus
       // 
@@ -539,7 +539,7 @@ namespace Obremex.Download
 
       List<ComboBoxItem> newItems = new List<ComboBoxItem>();
 
-      timer1.Start();
+      timerMonitor.Start();
       timerCheckStatus.Start();
 
       this.Text = Application.ProductName + " " + Application.ProductVersion;
@@ -785,7 +785,7 @@ namespace Obremex.Download
     }
 
 
-    private void timer1_Tick(object sender, EventArgs e)
+    private void timerMonitor_Tick(object sender, EventArgs e)
     {
 
       if (DrillManager.Instance.EnableRun)
