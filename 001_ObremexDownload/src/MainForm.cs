@@ -908,13 +908,13 @@ namespace Obremex.Download
     private void cbxTemplate_SelectedIndexChanged(object sender, EventArgs e)
     {
       // A null selection leaves the current template unchanged.
-      TemplateObject to = cbxTemplate.SelectedItem as TemplateObject;
-      if (to == null)
+      TemplateObject template = cbxTemplate.SelectedItem as TemplateObject;
+      if (template == null)
       {
         return;
       }
-      _objCurrentTemplate = to;
-      string tip = (to.getPlugIn() == null) ? "" : to.getPlugIn().UserInputTip;
+      _objCurrentTemplate = template;
+      string tip = (template.getPlugIn() == null) ? "" : template.getPlugIn().UserInputTip;
       // The tip label changes only when the plugin supplies a non-empty tip. Otherwise the
       // previous tip stays.
       if (!string.IsNullOrEmpty(tip))
