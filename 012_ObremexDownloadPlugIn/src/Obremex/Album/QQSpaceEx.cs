@@ -17,20 +17,20 @@ using Uri = System.Uri;
 
 namespace Obremex.Download.PlugIn.Obremex.Album
 {
-    /// <summary>
-    /// Selects which photo JSON keys getResourceLink reads. DoPhotoList always sets it to true, so
-    /// every photo page produced by this class is read with the "photoList"/"url" keys.
-    /// </summary>
     public class QQSpaceEx : SpiderMode
     {
         /// <summary>
-        /// Holds the account the user logged in as. It is sent as uin on every photo page request
-        /// and stays empty if the login dialog was never completed.
+        /// Selects which photo JSON keys getResourceLink reads. DoPhotoList always sets it to true,
+        /// so every photo page produced by this class is read with the "photoList"/"url" keys.
         /// </summary>
         private bool isNeedLogined = false;
 
         private List<String> _listURL = new List<String>(); //正在请求的页面列表
 
+        /// <summary>
+        /// Holds the account the user logged in as. It is sent as uin on every photo page request
+        /// and stays empty if the login dialog was never completed.
+        /// </summary>
         private String LoginedQQ = "";
 
         /// <summary>
@@ -61,12 +61,12 @@ namespace Obremex.Download.PlugIn.Obremex.Album
             List<String> listStr = new List<String>();
             if (String.IsNullOrEmpty(args))
             {
-                // UserArgs is rebuilt here. Index 0 holds the account. Indices 1 to 3 hold the p
-                // domain, the s domain and the idcno from the route lookup. They are added only
-                // when the lookup returns content, and DoAlbumList and DoPhotoList read them by
-                // position.
                 return listStr;
             }
+            // UserArgs is rebuilt here. Index 0 holds the account. Indices 1 to 3 hold the p
+            // domain, the s domain and the idcno from the route lookup. They are added only
+            // when the lookup returns content, and DoAlbumList and DoPhotoList read them by
+            // position.
             UserArgs.Clear();
             UserArgs.Add(args);
             String startUrl = String.Format("http://user.qzone.qq.com/{0}/photo/", args);
