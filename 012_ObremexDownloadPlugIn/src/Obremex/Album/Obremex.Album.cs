@@ -334,19 +334,19 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 {
                     return listSubSpiderRet;
                 }
-                JArray jPhotos = jBody["album"] as JArray;
-                if (jPhotos == null)
+                JArray jAlbums = jBody["album"] as JArray;
+                if (jAlbums == null)
                 {
                     return listSubSpiderRet;
                 }
-                for (int i = 0; i < jPhotos.Count; i++)
+                for (int i = 0; i < jAlbums.Count; i++)
                 {
-                    JObject jPhoto = jPhotos[i] as JObject;
-                    if (jPhoto == null)
+                    JObject jAlbum = jAlbums[i] as JObject;
+                    if (jAlbum == null)
                     {
                         break;
                     }
-                    JValue jAlbumId = jPhoto["id"] as JValue;
+                    JValue jAlbumId = jAlbum["id"] as JValue;
                     if (jAlbumId == null)
                     {
                         break;
@@ -359,7 +359,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     // Here the host comes from UserArgs[2], the "s" route entry.
                     string url = string.Format(@"http://{2}/fcgi-bin/fcg_list_photo_v2?inCharset=gbk&outCharset=gbk&hostUin={0}&notice=0&callbackFun=&format=jsonp&plat=qzone&source=qzone&appid=4&uin=0&albumid={1}&t=0.9763213575351983&g_tk=5381", this.UserArgs[0], album_id, this.UserArgs[2]);
 
-                    JValue jAlbumName = jPhoto["name"] as JValue;
+                    JValue jAlbumName = jAlbum["name"] as JValue;
                     if (jAlbumName == null)
                     {
                         break;
@@ -390,8 +390,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 {
                     return listSubSpiderRet;
                 }
-                JArray jPhotos = jBody["album"] as JArray;
-                if (jPhotos == null)
+                JArray jAlbums = jBody["album"] as JArray;
+                if (jAlbums == null)
                 {
                     return listSubSpiderRet;
                 }
@@ -410,15 +410,15 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 object[] parm = { gtkKey };
                 //gtk加密字段
                 object gtk = JSPManager.Instance.MSScriptControl.Run("getGTK", ref parm);
-                for (int i = 0; i < jPhotos.Count; i++)
+                for (int i = 0; i < jAlbums.Count; i++)
                 {
                     // An album lacking a field is skipped; the albums after it are still read.
-                    JObject jPhoto = jPhotos[i] as JObject;
-                    if (jPhoto == null)
+                    JObject jAlbum = jAlbums[i] as JObject;
+                    if (jAlbum == null)
                     {
                         continue;
                     }
-                    JValue jAlbumId = jPhoto["id"] as JValue;
+                    JValue jAlbumId = jAlbum["id"] as JValue;
                     if (jAlbumId == null)
                     {
                         continue;
@@ -428,7 +428,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     {
                         continue;
                     }
-                    JValue jAlbumName = jPhoto["title"] as JValue;
+                    JValue jAlbumName = jAlbum["title"] as JValue;
                     if (jAlbumName == null)
                     {
                         continue;
@@ -439,7 +439,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                         continue;
                     }
                     string myurl = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_photo_v2?g_tk={4}&callback=shine1_Callback&t=922480059&qunId={1}&albumId={2}&uin={3}&start={6}&num=36&getCommentCnt=0&getMemberRole=1&hostUin={3}&getalbum=0&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine1&_=1389410005719";
-                    JValue jcount = jPhoto["photocnt"] as JValue;
+                    JValue jcount = jAlbum["photocnt"] as JValue;
                     if (jcount == null)
                     {
                         continue;
