@@ -283,15 +283,15 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                 {
                     return listSubSpiderRet;
                 }
-                JValue getMasterNameValue = jgetMasterBody["group_name"] as JValue;
-                if (getMasterNameValue == null)
+                JValue jGroupName = jgetMasterBody["group_name"] as JValue;
+                if (jGroupName == null)
                 {
                     return listSubSpiderRet;
                 }
-                string getMasterName = getMasterNameValue.Value.ToString();
+                string groupName = jGroupName.Value.ToString();
                 // The group name becomes the spider's number, which child pages and file names
                 // inherit.
-                spider.number = getMasterName;
+                spider.number = groupName;
 
 
                 url = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_album_v2?g_tk={3}&callback=shine0_Callback&t=410750301&qunId={1}&uin={2}&start=0&num=36&getMemberRole=1&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine0&_=1389406986084";
