@@ -438,7 +438,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     {
                         continue;
                     }
-                    string myurl = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_photo_v2?g_tk={4}&callback=shine1_Callback&t=922480059&qunId={1}&albumId={2}&uin={3}&start={6}&num=36&getCommentCnt=0&getMemberRole=1&hostUin={3}&getalbum=0&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine1&_=1389410005719";
+                    string photoListUrlFormat = @"http://u.photo.qq.com/cgi-bin/upp/qun_list_photo_v2?g_tk={4}&callback=shine1_Callback&t=922480059&qunId={1}&albumId={2}&uin={3}&start={6}&num=36&getCommentCnt=0&getMemberRole=1&hostUin={3}&getalbum=0&format=jsonp&platform=qzone&inCharset=utf-8&outCharset=utf-8&source=qzone&callbackFun=shine1&_=1389410005719";
                     JValue jcount = jAlbum["photocnt"] as JValue;
                     if (jcount == null)
                     {
@@ -455,7 +455,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     {
                         // The template uses only placeholders 1 to 4 and 6. Positions 0 and 5 are
                         // left empty so that start lands at index 6.
-                        string url = string.Format(myurl, "", this.UserArgs[0], album_id, LoginedQQ, gtk, "", start);
+                        string url = string.Format(photoListUrlFormat, "", this.UserArgs[0], album_id, LoginedQQ, gtk, "", start);
                         string hash = MD5.Encrypt(url);
                         SpiderObject subSpider = SpiderObject.createChild(spider, url, hash);
                         subSpider.number = albumName;
