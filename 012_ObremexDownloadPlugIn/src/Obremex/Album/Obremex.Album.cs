@@ -250,7 +250,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
             // cancel stops this group with an empty child list.
             QQLoginForm QQForm = new QQLoginForm();
             QQForm.HostQQ = this.UserArgs[0];
-            QQForm.ReturnUrl = string.Format(@"http://qun.qzone.qq.com/group#!/{0}/photo", this.UserArgs[0]); ;
+            QQForm.ReturnUrl = string.Format(@"http://qun.qzone.qq.com/group#!/{0}/photo", this.UserArgs[0]);
             //验证QQ
             if (QQForm.ShowDialog() == DialogResult.OK)
             {
