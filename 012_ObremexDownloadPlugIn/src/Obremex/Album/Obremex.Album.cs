@@ -526,7 +526,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
             {
                 case 0:
                     string member_id = "";
-                    bool ista = false;
+                    bool addB2BPrefix = false;
                     Match m = Regex.Match(spider.content, spider.regex.Expand1);
                     if (m.Success)
                     {
@@ -539,7 +539,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                             // The "b2b-" prefix is added only when the first pattern matched and
                             // the id was stored on this same call. A match by the second pattern,
                             // or a later page, gets no prefix.
-                            ista = true;
+                            addB2BPrefix = true;
                         }
                     }
                     else
@@ -557,7 +557,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                     if (!String.IsNullOrEmpty(member_id))
                     {
                         string url = string.Format(@"http://picman.1688.com/open/ajax/RecommendAlbumDetailList.json?memberId={0}&jsResponseDataName=albumList&hasAlbums=true&start=1&end=999"
-                            , (ista ? "b2b-" : "") + this.UserArgs[1]);
+                            , (addB2BPrefix ? "b2b-" : "") + this.UserArgs[1]);
                         string hash = MD5.Encrypt(url);
                         SpiderObject subSpider = SpiderObject.createChild(spider, url, hash);
                         subSpider.number = spider.number;
