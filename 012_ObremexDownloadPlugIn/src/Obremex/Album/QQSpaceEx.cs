@@ -279,8 +279,8 @@ namespace Obremex.Download.PlugIn.Obremex.Album
 
                         object[] oa = new object[1];
                         oa[0] = skey;
-                        object retVal = JSPManager.Instance.MSScriptControl.Run("getGTK", ref oa);
-                        strUrlAlbumHeader = String.Format("http://{0}/fcgi-bin/fcg_list_album_v2?inCharset=gbk&outCharset=gbk&hostUin={1}&notice=0&callbackFun=&format=jsonp&plat=qzone&source=qzone&appid=4&uin={2}&filter=1&handset=4&t=0.5242460664701616&g_tk={3}", UserArgs[1], UserArgs[0], formLogin.LoginedQQ, retVal);
+                        object gtk = JSPManager.Instance.MSScriptControl.Run("getGTK", ref oa);
+                        strUrlAlbumHeader = String.Format("http://{0}/fcgi-bin/fcg_list_album_v2?inCharset=gbk&outCharset=gbk&hostUin={1}&notice=0&callbackFun=&format=jsonp&plat=qzone&source=qzone&appid=4&uin={2}&filter=1&handset=4&t=0.5242460664701616&g_tk={3}", UserArgs[1], UserArgs[0], formLogin.LoginedQQ, gtk);
                         LoginedQQ = formLogin.LoginedQQ;
                         isNeedLogined = true;
                     }
@@ -343,7 +343,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
 
             object[] oa = new object[1];
             oa[0] = skey;
-            object retVal = JSPManager.Instance.MSScriptControl.Run("getGTK", ref oa);
+            object gtk = JSPManager.Instance.MSScriptControl.Run("getGTK", ref oa);
 
             // As in getResourceLink, a malformed album entry stops the loop, and the albums after
             // it produce no pages.
@@ -411,7 +411,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                        UserArgs[0],
                        id,
                        LoginedQQ,
-                       retVal,
+                       gtk,
                        UserArgs[3],
                        pageStart);
 
@@ -435,7 +435,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                                UserArgs[0],
                                id,
                                LoginedQQ,
-                               retVal,
+                               gtk,
                                UserArgs[3],
                                pageStart,
                                strQuestion,
@@ -455,7 +455,7 @@ namespace Obremex.Download.PlugIn.Obremex.Album
                            UserArgs[0],
                            id,
                            LoginedQQ,
-                           retVal,
+                           gtk,
                            UserArgs[3],
                            pageStart);
                     }
