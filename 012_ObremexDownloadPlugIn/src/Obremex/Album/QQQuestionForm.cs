@@ -50,12 +50,10 @@ namespace Obremex.Download.PlugIn.Obremex.Album
             Question = cbxQuestion.Text;
             Answer = tbxAnswer.Text;
 
-            string question = Question;
-            string answer = Answer;
             string url = "http://base.qzone.qq.com/cgi-bin/user/cgi_auth?g_tk=5381";
             // QQ fills both the referrer path and uin, so it must be set before the dialog is
             // shown. Question and answer are URL-encoded in the GBK the body is sent in.
-            string postdata = string.Format( "qzreferrer=http%3A%2F%2Fuser.qzone.qq.com%2F{0}%2Fphoto%2F&question={1}&answer={2}&uin={0}&mode=2&fupdate=1" , QQ , System.Web.HttpUtility.UrlEncode( question , Encoding.GetEncoding( "GBK" ) ) , System.Web.HttpUtility.UrlEncode( answer , Encoding.GetEncoding( "GBK" ) ) );
+            string postdata = string.Format( "qzreferrer=http%3A%2F%2Fuser.qzone.qq.com%2F{0}%2Fphoto%2F&question={1}&answer={2}&uin={0}&mode=2&fupdate=1" , QQ , System.Web.HttpUtility.UrlEncode( Question , Encoding.GetEncoding( "GBK" ) ) , System.Web.HttpUtility.UrlEncode( Answer , Encoding.GetEncoding( "GBK" ) ) );
             string refurl = string.Format( "http://user.qzone.qq.com/{0}/photo/" , QQ );
             // The reply is decoded as GBK with a 30000 ms timeout; the result checks below match
             // Chinese text in that decoded page.
