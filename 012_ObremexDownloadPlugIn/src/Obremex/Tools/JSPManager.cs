@@ -41,8 +41,7 @@ namespace Obremex.Download.PlugIn.Obremex.Tools
             // The language must be set before AddCode, or the script text is not parsed as
             // JavaScript.
             this.MSScriptControl.Language = "JavaScript";
-            string txt = Landeria.CommonLib.IO.File.readEntireFileContent( Application.StartupPath + "\\JS\\QQTools.js" );
-            this.MSScriptControl.AddCode( txt );
+            this.MSScriptControl.AddCode( Landeria.CommonLib.IO.File.readEntireFileContent( Application.StartupPath + "\\JS\\QQTools.js" ) );
         }
 
         public ScriptControl MSScriptControl { get;set; }
