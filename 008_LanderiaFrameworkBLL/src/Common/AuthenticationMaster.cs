@@ -32,8 +32,7 @@ namespace Landeria.Framework.BLL.Common
                 return "";
             }
 
-            String strHtml = String.Format("<div class=\"title\">{0}</div>", HttpUtility.HtmlEncode(PageTitle));
-            return strHtml;
+            return String.Format("<div class=\"title\">{0}</div>", HttpUtility.HtmlEncode(PageTitle));
         }
 
         public String ShowTipBar()
@@ -43,8 +42,7 @@ namespace Landeria.Framework.BLL.Common
                 return "";
             }
 
-            String strHtml = String.Format("<div class=\"tip\">{0}</div>", Tip);
-            return strHtml;
+            return String.Format("<div class=\"tip\">{0}</div>", Tip);
         }
 
         /// <summary>
