@@ -41,7 +41,7 @@ namespace Landeria.Framework.BLL.Admin
             // 如果正好是 根菜单
             if (myMenu != null && myMenu.parentID == BLL.Common.Setting.DB_DefaultParentID)
             {
-                rootID = (myMenu.id).ToString();
+                rootID = myMenu.id.ToString();
             }
             else
             {
@@ -49,7 +49,7 @@ namespace Landeria.Framework.BLL.Admin
                 Model.Menu parentMenu = getByID(myMenu.parentID.ToString());
                 if (parentMenu != null && parentMenu.parentID == BLL.Common.Setting.DB_DefaultParentID)
                 {
-                    rootID = (parentMenu.id).ToString();
+                    rootID = parentMenu.id.ToString();
                 }
                 else
                 {
@@ -57,7 +57,7 @@ namespace Landeria.Framework.BLL.Admin
                     Model.Menu parentParentMenu = getByID(parentMenu.parentID.ToString());
                     if (parentParentMenu != null && parentParentMenu.parentID == BLL.Common.Setting.DB_DefaultParentID)
                     {
-                        rootID = (parentParentMenu.id).ToString();
+                        rootID = parentParentMenu.id.ToString();
                     }
                 }
             }
